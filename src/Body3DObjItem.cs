@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
 using QFramework;
-using UnityEngine.SceneManagement;
 
 public class Body3DObjItem:MonoBehaviour
 {

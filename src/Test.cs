@@ -1,7 +1,5 @@
 using UnityEngine;
 using QFramework;
-using Turing.Core;
-using Turing.Core.Entity;
 using UnityEngine.EventSystems;
 
 public class Test : MonoBehaviour

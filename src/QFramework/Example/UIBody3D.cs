@@ -6,8 +6,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using XMLTool.Body3D;
 using TMPro;
-using Turing.Common;
-using Turing.Event;  
 
 namespace QFramework.Example
 {
@@ -437,7 +435,7 @@ namespace QFramework.Example
 
                 // An empty path means the save dialog was cancelled. No screenshot events are sent
                 // in that case.
-                string path = ChinarFileController.SaveProject(".png");
+                string path = GarnozoFileController.SaveProject(".png");
                 if (string.IsNullOrEmpty(path))
                 {
                     return;

@@ -4,7 +4,6 @@ using TMPro;
 using UnityEngine.Events;
 using XMLTool;
 using XMLTool.Body3D;
-using Turing.PlanIndustry;
 
 namespace QFramework.Example
 {

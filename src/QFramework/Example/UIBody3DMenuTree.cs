@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using XMLTool;
 using XMLTool.Body3D;
 using System.Collections.Generic;
-using Turing.PlanIndustry;
 
 namespace QFramework.Example
 {

@@ -1,7 +1,6 @@
 using DG.Tweening;
 using QFramework;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 namespace QFramework.Example
