@@ -13,7 +13,7 @@ public class Global : Singleton<Global>
     public AppData appData;
 
     public Module curModule;
-    public Body3D.Body cur3DPart;
+    public XMLTool.Body3D.Body cur3DPart;
 
     private Global()
     {

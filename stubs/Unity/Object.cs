@@ -264,7 +264,8 @@ namespace UnityEngine
             var copy = CopyTree(original, map);
             copy.name = original.name + "(Clone)";
             var before = Engine.ActiveStates(copy, assumeInactive: true);
-            if (parent != null)
+            if (parent == null) Engine.roots.Add(copy);
+            else
             {
                 var holder = copy.transform;
                 holder.SetParentSilently(parent);
