@@ -14,6 +14,7 @@ public class Body3DObjItem:MonoBehaviour
     /// 营造拖拽功能
     /// </summary>
     private IObjDrag objDrag;
+    private bool dragEndListened;
 
     private float lastClickTime;
     //双击阈值
@@ -91,9 +92,10 @@ public class Body3DObjItem:MonoBehaviour
                
                         //创建拖拽组件
                         objDrag = gameObject.GetOrAddComponent<TuringDraggableEx>();
+                        if (!dragEndListened)
                         {
-                            // This adds a listener on every toggle outside Active status, so
-                            // repeated toggling makes AddMoveObj run more than once per drag end.
+                            // Added once per object, so one drag end pushes one undo entry.
+                            dragEndListened = true;
                             objDrag.OnDragEnd.AddListener((go) =>
                             {
                                 Body3DController.Instance.AddMoveObj(gameObject);

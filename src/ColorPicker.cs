@@ -4,7 +4,7 @@ using UnityEngine.EventSystems;
 using System;
 
 [RequireComponent(typeof(Image))]
-public class ColorPicker : MonoBehaviour, IPointerMoveHandler
+public class ColorPicker : MonoBehaviour, IPointerClickHandler, IPointerMoveHandler
 {
     private RectTransform _rectTransform;
     private Texture2D _colorTexture;
@@ -41,8 +41,8 @@ public class ColorPicker : MonoBehaviour, IPointerMoveHandler
     }
 
     /// <summary>
-    /// Reached from OnPointerMove while the left button is down. Converts the pointer position to a
-    /// point inside the rect.
+    /// Reached from a click, and from OnPointerMove while the left button is down. Converts the
+    /// pointer position to a point inside the rect.
     /// </summary>
     public void OnPointerClick(PointerEventData eventData)
     {

@@ -80,7 +80,7 @@ public class FreeCameraController : MonoBehaviour
             }
 
             // D键移动
-            if (Input.GetKey(KeyCode.D)&& gameObject.transform.position.y>0f)
+            if (Input.GetKey(KeyCode.D))
             {
                 Vector3 movementD = transform.TransformDirection(Vector3.right);
                 ctrlor.Move(movementD * moveSpeed * Time.deltaTime);

@@ -12,6 +12,7 @@ using System.Collections.Generic;
 
         public void Shot(Action<string> callBack)
         {
+            StartCoroutine(ScrrenCapture(callBack));
         }
 
         /// <summary>

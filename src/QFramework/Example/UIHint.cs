@@ -84,9 +84,9 @@ namespace QFramework.Example
 		{
 			ItemPrefab.DOFade(alph, 0.5f);
 			Label.DOFade(alph, 0.5f);
-			// The icon shows only at full opacity; any other alpha, including mid-fade values,
-			// hides it at once.
-			Icon.gameObject.SetActive(alph == 1);
+			// The icon shows only at full opacity and when the data asks for it; any other alpha,
+			// including mid-fade values, hides it at once.
+			Icon.gameObject.SetActive(alph == 1 && mData.isShowIcon);
         }
 
         protected override void OnShow()
