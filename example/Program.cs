@@ -11,7 +11,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
-static class Start
+public static class Start
 {
     static void Main()
     {
@@ -22,18 +22,23 @@ static class Start
         Engine.Step();
         Console.WriteLine("ready");
         string line;
-        while ((line = Console.ReadLine()) != null)
+        while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
         {
-            var a = line.Trim().Split(' ', 4, StringSplitOptions.RemoveEmptyEntries);
-            if (a.Length == 0) continue;
-            if (a[0] == "quit") break;
-            try { Run(a, line.Trim()); }
+            try { Command(line); }
             catch (Exception e) { Console.WriteLine("error: " + e.Message); }
-            Engine.Step();
         }
     }
 
-    static void BuildScene()
+    // Runs one typed command, then a frame.
+    public static void Command(string line)
+    {
+        var a = line.Trim().Split(' ', 4, StringSplitOptions.RemoveEmptyEntries);
+        if (a.Length == 0) return;
+        Run(a, line.Trim());
+        Engine.Step();
+    }
+
+    public static void BuildScene()
     {
         var viewer = new GameObject("Main Camera") { tag = "MainCamera" };
         viewer.SetActive(false);
@@ -111,7 +116,7 @@ static class Start
     }
 
     // A path from a root object, or from any object named by its first part (active ones first).
-    static GameObject Find(string path)
+    public static GameObject Find(string path)
     {
         var parts = path.Split('/', 2);
         var candidates = Engine.AllObjects().Where(g => g.name == parts[0]).OrderBy(g => g.activeInHierarchy ? 0 : 1);
