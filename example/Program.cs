@@ -83,7 +83,12 @@ public static class Start
         float F(int i) => float.Parse(a[i], CultureInfo.InvariantCulture);
         switch (a[0])
         {
-            case "click": Pointer.Click(Find(a[1])); break;
+            case "click":
+                var clicked = Find(a[1]);
+                if (clicked.transform is RectTransform) { Pointer.Click(clicked); break; }
+                Input.SetMousePosition(ScreenPoint(clicked));
+                Input.SetMouseButton(0, true); Engine.Step(); Input.SetMouseButton(0, false);
+                break;
             case "set": Set(Find(a[1]), line.Substring(line.IndexOf(a[1]) + a[1].Length).Trim()); break;
             case "key":
                 var key = Enum.Parse<KeyCode>(a[1], true);
