@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine.Resources: Load<GameObject>(name) builds the view
 // Application.dataPath/Resources/<name>.xml, what a Unity prefab holds. One element per object: the element
 // name is the component it carries (or GameObject), `name`, `components` (more, comma separated), `active`,
-// and other attributes set the same-named fields or properties. Fields bind to the objects of their names.
+// `tag`, and other attributes set the same-named fields or properties (an object's name for a reference).
+// Reference fields left empty bind to the first object of their name, as the prefab would.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -29,7 +30,7 @@ namespace UnityEngine
             var root = Build(XElement.Load(file), store.transform, false, links);
             var all = root.transform.SelfAndDescendants().ToList();
             foreach (var (c, m, target) in links)
-                Assign(c, m, Reference(all, target, MemberType(m)));
+                Assign(c, m, Reference(all, target, MemberType(m)) ?? throw new InvalidDataException($"view {path}: no {target} for {m.Name}"));
             foreach (var c in all.SelectMany(t => t.gameObject.components)) Bind(c, all);
             return prefabs[path] = root;
         }
@@ -40,7 +41,7 @@ namespace UnityEngine
             if (e.Name.LocalName != "GameObject") types.Add(FindType(e.Name.LocalName));
             foreach (var n in ((string)e.Attribute("components") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries))
                 types.Add(FindType(n.Trim()));
-            ui |= types.Any(t => t.Namespace == "UnityEngine.UI" || t.Namespace == "TMPro" || t.Name.StartsWith("UI"));
+            ui |= types.Any(t => t.Namespace == "UnityEngine.UI" || t.Namespace == "TMPro" || t.Name.StartsWith("UI") || t == typeof(RectTransform));
             var go = new GameObject((string)e.Attribute("name") ?? e.Name.LocalName, ui ? new[] { typeof(RectTransform) } : new Type[0]);
             go.transform.SetParent(parent, false);
             var comps = types.Where(t => !typeof(Transform).IsAssignableFrom(t)).Select(t => go.GetComponent(t) ?? go.AddComponent(t)).ToList();
@@ -48,7 +49,7 @@ namespace UnityEngine
             foreach (var a in e.Attributes())
             {
                 if (a.Name == "name" || a.Name == "components") continue;
-                if (a.Name == "active") { go.SetActive(a.Value == "true"); continue; }
+                if (a.Name == "active") { go.SetActive(bool.Parse(a.Value)); continue; }
                 if (a.Name == "tag") { go.tag = a.Value; continue; }
                 var target = comps.Select(c => (c, m: Member(c.GetType(), a.Name.LocalName))).FirstOrDefault(x => x.m != null);
                 if (target.m == null) throw new InvalidDataException($"view {go.name}: no member {a.Name}");
@@ -65,7 +66,7 @@ namespace UnityEngine
         {
             for (var t = c.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && typeof(Object).IsAssignableFrom(f.FieldType) && (Object)f.GetValue(c) == null)
+                    if ((f.IsPublic && !f.IsNotSerialized || f.IsDefined(typeof(SerializeField))) && typeof(Object).IsAssignableFrom(f.FieldType) && (Object)f.GetValue(c) == null)
                     {
                         var v = Reference(all, f.Name, f.FieldType);
                         if (v != null) f.SetValue(c, v);
