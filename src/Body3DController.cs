@@ -188,10 +188,17 @@ public class Body3DController : MonoSingleton<Body3DController>
         if (rd != null) Utility.SetSurfaceType(rd.material, isOn);
     }
 
+    /// <summary>
+    /// Lets go of the selected parts through their toggles; the modes stay as the viewer's toggles
+    /// hold them.
+    /// </summary>
     private void OnQuit(OnModuleQuit quit)
     {
-        statuses.Clear();
-        allowDrag = false;
+        foreach (var obj in selectedObjs.ToArray())
+        {
+            var item = obj != null ? obj.GetComponent<Body3DObjItem>() : null;
+            if (item != null && item.objToggle != null) item.objToggle.OnValueChanged.Invoke(false);
+        }
         moveObjs.Clear();
         activeObjs.Clear();
         selectedObjs.Clear();

@@ -42,8 +42,8 @@ public override void SetLayoutHorizontal() => CalculateLayout();
         // With no children, nothing is placed and the reported height is 0.
         if (rectChildren.Count == 0) return;
 
-        _containerWidth = rectTransform.rect.width - padding.horizontal;
-        _currentPos = new Vector2(padding.left, -padding.top);
+        _containerWidth = rectTransform.rect.width;
+        _currentPos = new Vector2(padding.left, padding.top);
         float currentRowHeight = 0;
 
         foreach (RectTransform child in rectChildren)
@@ -71,7 +71,7 @@ public override void SetLayoutHorizontal() => CalculateLayout();
 
         // Example with zero padding, spacingY 5 and rows 30 and 20 high: _currentPos.y ends at 35,
         // so the height is 35 + 20 = 55.
-        _totalHeight = Mathf.Abs(_currentPos.y) + currentRowHeight - padding.top;
+        _totalHeight = _currentPos.y + currentRowHeight + padding.bottom;
     }
 
     private void StartNewRow(ref Vector2 pos, ref float rowHeight)

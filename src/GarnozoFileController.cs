@@ -20,8 +20,8 @@ public class GarnozoFileController
         dlg.initialDir = Application.dataPath;//默认路径
         dlg.title = "保存文件";
         dlg.defExt = e;//没写后缀时自动补上
-        // OFN_EXPLORER | OFN_FILEMUSTEXIST | OFN_PATHMUSTEXIST | OFN_ALLOWMULTISELECT | OFN_NOCHANGEDIR
-        dlg.flags = 0x00080000 | 0x00001000 | 0x00000800 | 0x00000200 | 0x00000008;
+        // OFN_EXPLORER | OFN_PATHMUSTEXIST | OFN_OVERWRITEPROMPT | OFN_NOCHANGEDIR
+        dlg.flags = 0x00080000 | 0x00000800 | 0x00000002 | 0x00000008;
         if (SaveFileDialog.GetSaveFileName(dlg))
         {
             return dlg.file;

@@ -50,6 +50,9 @@ public class ComponentTests : EngineTest
         Press(KeyCode.F11);
         Engine.Step();
         Assert.Equal(0, Time.timeScale);
+        Press(KeyCode.F7);
+        Engine.Step();
+        Assert.Equal(0, Time.timeScale);
         Press(KeyCode.F12);
         Press(KeyCode.F7);
         Engine.Step();
@@ -309,6 +312,13 @@ public class ComponentTests : EngineTest
         wrap.CalculateLayoutInputVertical();
         Assert.Equal(new Vector2(65, -5), children[2].anchoredPosition);
         Assert.Equal(30, wrap.preferredHeight);
+
+        ((RectTransform)grid.transform).sizeDelta = new Vector2(95, 0);
+        wrap.padding = new RectOffset { left = 5, right = 5, top = 4, bottom = 3 };
+        wrap.CalculateLayoutInputVertical();
+        Assert.Equal(new Vector2(25, -19), children[0].anchoredPosition);
+        Assert.Equal(new Vector2(70, -9), children[2].anchoredPosition);
+        Assert.Equal(37, wrap.preferredHeight);
     }
 
     [Fact]

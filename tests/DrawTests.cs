@@ -96,10 +96,8 @@ public class DrawTests : EngineTest
         TypeEventSystem.Global.Send<EndScreenShot>();
         Assert.True(ui.Content.gameObject.activeSelf);
 
-        bool closed = false;
-        StringEventSystem.Global.Register("OnUIDrawClose", () => closed = ui.gameObject.activeSelf);
         Click(ui.CloseBtn);
-        Assert.True(closed);
+        Assert.False(UIKit.GetPanel<UIBody3D>().DrawBtn.isOn);
         Assert.False(ui.gameObject.activeSelf || Show3DCamera.instance.lockMove || DrawController.instance.gameObject.activeSelf);
     }
 

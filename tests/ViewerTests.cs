@@ -56,17 +56,26 @@ public class ViewerTests : EngineTest
         Assert.Equal("人体结构", viewer.TitleName.text);
         Assert.Equal(new[] { "心脏", "肺", "肝脏", "消化系统", "脊柱" }, Labels(viewer.BodyContent));
         VarController.Instance.Set("score", 1);
+        Start.Command("click DragBtn");
         Select("Body/Heart");
         Start.Command("click MenuBtn");
         Start.Command("click UIBody3D/CloseBtn");
         Assert.Empty(VarController.Instance.varDict);
         Assert.False(viewer.gameObject.activeSelf);
         Assert.False(UIKit.GetPanel<UIBody3DInfo>().gameObject.activeSelf);
-        Assert.False(UIKit.GetPanel<UIBody3DMenuTree>().gameObject.activeSelf);
+        Assert.False(On("Body/Heart"));
+        Assert.Equal(new Color(1, 1, 1), Part("Body/Heart").GetComponent<Renderer>().material.color);
+        Assert.Null(UIKit.GetPanel<UIBody3DMenuTree>());
         Assert.True(UIKit.GetPanel<UIModuleSelect>().gameObject.activeSelf);
         Start.Command("click UIModuleSelect/Content/骨骼系统");
         Assert.Equal("骨骼系统", viewer.TitleName.text);
         Assert.Equal(new[] { "颅骨", "肋骨", "骨盆" }, Labels(viewer.BodyContent));
+        Assert.False(Part("Body/Liver").activeSelf);
+        Assert.True(viewer.DragBtn.isOn && Body3DController.Instance.CheckStatus(Body3DController.Status.Drag));
+        Start.Command("click MenuBtn");
+        var tree = UIKit.GetPanel<UIBody3DMenuTree>().Content;
+        Assert.Equal(new[] { "颅骨", "肋骨", "骨盆" }, tree.Cast<Transform>().Select(t => t.name));
+        Assert.All(tree.Cast<Transform>(), t => Assert.True(t.Find("Content/Toggle/ObjContent/Obj/Full").gameObject.activeSelf));
     }
 
     [Fact]
@@ -249,7 +258,12 @@ public class ViewerTests : EngineTest
         Assert.True(Part("Body/Heart").activeSelf);
         tree.Input.Type("");
         Assert.True(tree.Content.gameObject.activeSelf);
+        Click(Obj("肺"));
         Start.Command("click Close");
         Assert.False(tree.gameObject.activeSelf);
+        Assert.False(UIKit.GetPanel<UIBody3D>().BodyContent.GetChild(1).GetComponent<Toggle>().isOn);
+        Start.Command("click MenuBtn");
+        Assert.Equal("Full None None Full", State("心脏", "肺", "肝脏", "消化系统"));
+        Assert.True(Part("Body/Heart").activeSelf && Part("Body/Digestive/Stomach").activeSelf);
     }
 }

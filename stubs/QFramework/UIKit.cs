@@ -1,5 +1,5 @@
 // Stand-in for QFramework's UIKit: panels loaded from views by type name, kept under a UI root with
-// one layer per UILevel, and their Init/Open/Show/Hide lifecycle.
+// one layer per UILevel, and their Init/Open/Show/Hide/Close lifecycle.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -41,6 +41,14 @@ namespace QFramework
             OnHide();
             gameObject.SetActive(false);
         }
+
+        /// <summary>OnClose, then the panel is destroyed; the next open loads it anew.</summary>
+        public void CloseSelf()
+        {
+            UIKit.Forget(this);
+            OnClose();
+            Destroy(gameObject);
+        }
     }
 
     public static class UIKit
@@ -79,6 +87,8 @@ namespace QFramework
             var panel = GetPanel<T>();
             if (panel != null) panel.Hide();
         }
+
+        internal static void Forget(UIPanel panel) => sPanels.Remove(panel.GetType());
 
         static Transform Layer(UILevel level)
         {

@@ -165,7 +165,9 @@ namespace UnityEngine
         public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup => unscaledTime;
-        public static float timeScale = 1;
+        static float scale = 1;
+        // Unity refuses a scale below 0 and keeps the one it had.
+        public static float timeScale { get => scale; set { if (value >= 0) scale = value; } }
         public static float fixedDeltaTime = 0.02f;
         public static int frameCount { get; private set; }
         internal static void Advance()

@@ -4,6 +4,7 @@
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
+#include <unistd.h>
 
 typedef struct {
     int structSize; void *dlgOwner, *instance; char *filter, *customFilter;
@@ -19,9 +20,11 @@ void SetDialogAnswer(const char *path) {
     answer = path ? strdup(path) : NULL;
 }
 
-/* Writes the answer into the caller's file buffer (maxFile characters); 0 when cancelled or it does not fit. */
+/* Writes the answer into the caller's file buffer (maxFile characters); 0 when cancelled, when it
+   does not fit, or when OFN_FILEMUSTEXIST (0x1000) is set and no such file exists. */
 static int answerDialog(FileDlg *dlg) {
     if (!answer || !dlg || !dlg->file || (int)strlen(answer) >= dlg->maxFile) return 0;
+    if ((dlg->flags & 0x1000) && access(answer, F_OK) != 0) return 0;
     strcpy(dlg->file, answer);
     return 1;
 }

@@ -148,6 +148,7 @@ namespace QFramework.Example
             // Removed automatically when this panel's GameObject is destroyed.
             TypeEventSystem.Global.Register<OnModuleQuit>(OnModuleQuithandler).UnRegisterWhenGameObjectDestroyed(this);
             StringEventSystem.Global.Register("OnUIBody3DMenuTreeClose",OnUIBody3DMenuTreeClose);
+            StringEventSystem.Global.Register("OnUIDrawClose",() => DrawBtn.isOn = false);
 
             loader = ResLoader.Allocate();
             // Stored once here so that un-hiding can animate the left bar back to its authored
@@ -468,7 +469,7 @@ namespace QFramework.Example
 
         private void OnUIBody3DMenuTreeClose()
         {
-            base.OnShow();
+            OnShow();
         }
 
         public void CheckHighUI(Transform trans,bool isOn)
@@ -527,8 +528,8 @@ namespace QFramework.Example
             }
 
             // Items are rebuilt on every open, so listeners from a previous open are discarded
-            // with the old items.
-            BodyContent.RemoveAllChildren();
+            // with the old items, at once, so that OnShow finds only the new ones.
+            BodyContent.RemoveAllChildrenImmediate();
             root = Utility.FindObj(mData.body.Path);
             root.SetActive(true);
             bodyList.Clear();

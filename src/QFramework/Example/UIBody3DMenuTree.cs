@@ -220,8 +220,8 @@ namespace QFramework.Example
         private Dictionary<Body, ObjBtnData> objBtnDataMap = new Dictionary<Body, ObjBtnData>();
         protected override void OnInit(IUIData uiData = null)
 		{
-            // The tree is built once here from the OnInit payload, so a different body passed
-            // later to OnOpen does not rebuild it.
+            // The tree is built once here from the OnInit payload; the panel closes on module quit,
+            // so the next module's open builds its own tree.
             mData = uiData as UIBody3DMenuTreeData ?? new UIBody3DMenuTreeData();
             TypeEventSystem.Global.Register<OnModuleQuit>(OnModuleQuithandler).UnRegisterWhenGameObjectDestroyed(this);
             Close.onClick.AddListener(() =>
@@ -255,29 +255,11 @@ namespace QFramework.Example
 
         void OnModuleQuithandler(OnModuleQuit quit)
         {
-            Hide();
+            CloseSelf();
         }
         protected override void OnOpen(IUIData uiData = null)
 		{
 			mData = uiData as UIBody3DMenuTreeData ?? new UIBody3DMenuTreeData();
-            // Syncs only the top-level rows with the scene: a visible part whose button has no
-            // child transforms is clicked once, setting it Full. Rows are found by name, so two
-            // siblings with the same Name would clash.
-            foreach (var item in mData.body.subBody)//初始化界面树显示
-            {
-                if (!item.Value.isBodyList)
-                {
-                    var obj = Utility.FindObj(item.Value.Path);
-                    var btn = Content.Find(item.Value.Name).Find("Content/Toggle/ObjContent/Obj").GetComponent<Button>();
-                    if (obj.activeSelf)
-                    {
-                        if (btn.GetComponentsInChildren<Transform>().Length <= 1)
-                        {
-                            btn.onClick.Invoke();
-                        }
-                    }
-                }
-            }
         }
         /// <summary>
         /// Builds one row per subBody entry, recursing into SubContent. Rows below depth 0 start
@@ -421,6 +403,25 @@ namespace QFramework.Example
 
         protected override void OnShow()
         {
+            // Runs when the panel is shown, so that hidden rows are not taken for unset ones.
+            // Syncs only the top-level rows with the scene: a visible part whose button has no
+            // child transforms is clicked once, setting it Full. Rows are found by name, so two
+            // siblings with the same Name would clash.
+            foreach (var item in mData.body.subBody)//初始化界面树显示
+            {
+                if (!item.Value.isBodyList)
+                {
+                    var obj = Utility.FindObj(item.Value.Path);
+                    var btn = Content.Find(item.Value.Name).Find("Content/Toggle/ObjContent/Obj").GetComponent<Button>();
+                    if (obj.activeSelf)
+                    {
+                        if (btn.GetComponentsInChildren<Transform>().Length <= 1)
+                        {
+                            btn.onClick.Invoke();
+                        }
+                    }
+                }
+            }
         }
         protected override void OnHide()
         {
