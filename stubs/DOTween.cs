@@ -32,7 +32,7 @@ namespace DG.Tweening.Core
 namespace DG.Tweening
 {
     public delegate void TweenCallback();
-    public enum Ease { Linear, OutFlash }
+    public enum Ease { OutFlash }
     public enum LoopType { Restart, Yoyo }
     public enum RotateMode { Fast }
 

@@ -22,7 +22,7 @@ public class ScreenShotPainter : MonoBehaviour
     public static ScreenShotPainter instance;
     static ScreenShotPainter() { Engine.Resetting += () => instance = null; }
 
-    RawImage paint, background;
+    RawImage paint;
     Image circleImg, rectImg;
     Texture2D tex;
     readonly Stack<Dictionary<int, Color>> undo = new Stack<Dictionary<int, Color>>();
@@ -34,8 +34,6 @@ public class ScreenShotPainter : MonoBehaviour
     public Color paintColor { get; private set; } = new Color(0, 0, 0, 1);
     public Vector2 paintingSize { get; private set; } // (size, sizeY) as last set
     public Vector2 eraserSize { get; private set; }
-    public Texture2D paintTexture => tex;
-    public int undoCount => undo.Count;
 
     void Awake()
     {
@@ -46,7 +44,7 @@ public class ScreenShotPainter : MonoBehaviour
     /// <summary>Makes a new transparent Screen.width x Screen.height picture and shows it on paint.</summary>
     public void Init(RawImage paint, RawImage background, Image circle, Image rect)
     {
-        this.paint = paint; this.background = background; circleImg = circle; rectImg = rect;
+        this.paint = paint; circleImg = circle; rectImg = rect;
         tex = new Texture2D(Screen.width, Screen.height) { name = "Paint" };
         Array.Fill(tex.px, new Color(0, 0, 0, 0));
         if (paint != null) paint.texture = tex;

@@ -270,7 +270,7 @@ public class CameraTests : EngineTest
     {
         var go = Device(new XMLTool.Device { Name = "Pump", HighColor = "#FF0000", BoxColliderSize = "2,1,1", BoxColliderCenter = "0,0.5,0", Tip = "a\\nb" });
         var high = go.GetComponent<HighlightEffect>();
-        Assert.True(Color.red == high.outlineColor);
+        Assert.True(new Color(1, 0, 0) == high.outlineColor);
         var box = go.GetComponent<BoxCollider>();
         Near(new Vector3(2, 1, 1), box.size);
         Near(new Vector3(0, 0.5f, 0), box.center);

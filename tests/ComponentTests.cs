@@ -113,7 +113,7 @@ public class ComponentTests : EngineTest
     {
         var cam = MainCamera(new Vector3(0, 0, -10));
         var bake = Make<LineRendererToMesh>("Line", null, typeof(LineRenderer));
-        bake.lineRenderer.SetPositions(new[] { new Vector3(-2, 0, 0), new Vector3(2, 0.5f, 0) });
+        bake.lineRenderer.points = new[] { new Vector3(-2, 0, 0), new Vector3(2, 0.5f, 0) };
         Assert.False(Physics.Raycast(cam.ScreenPointToRay(cam.WorldToScreenPoint(new Vector3(1, 0.25f, 0))), out _));
         bake.BakeMesh();
         Assert.True(Physics.Raycast(cam.ScreenPointToRay(cam.WorldToScreenPoint(new Vector3(1, 0.25f, 0))), out var hit));
@@ -246,9 +246,9 @@ public class ComponentTests : EngineTest
     public void FontColorItemSetsTheGlowOnItsOwnMaterial()
     {
         var other = new GameObject("Other").AddComponent<TextMeshProUGUI>();
-        var text = Make<FontColorItem>("Text", f => { f.Glowcolor = Color.red; f.offset = 0.1f; f.inner = 0.2f; f.outer = 0.3f; f.power = 0.4f; }, typeof(TextMeshProUGUI));
+        var text = Make<FontColorItem>("Text", f => { f.Glowcolor = new Color(1, 0, 0); f.offset = 0.1f; f.inner = 0.2f; f.outer = 0.3f; f.power = 0.4f; }, typeof(TextMeshProUGUI));
         var mat = text.GetComponent<TextMeshProUGUI>().fontMaterial;
-        Assert.Equal(Color.red, mat.GetColor("_GlowColor"));
+        Assert.Equal(new Color(1, 0, 0), mat.GetColor("_GlowColor"));
         Assert.Equal(new[] { 0.1f, 0.2f, 0.3f, 0.4f }, new[] { "_GlowOffset", "_GlowInner", "_GlowOuter", "_GlowPower" }.Select(mat.GetFloat));
         Assert.True(mat.IsKeywordEnabled("GLOW_ON"));
         Assert.False(other.fontMaterial.IsKeywordEnabled("GLOW_ON"));
@@ -346,12 +346,12 @@ public class ComponentTests : EngineTest
     public void RemoveAllChildrenTakesEffectAtTheFrameEnd()
     {
         var parent = new GameObject("Parent").transform;
-        for (int i = 0; i < 3; i++) new GameObject("Child").transform.SetParent(parent);
+        for (int i = 0; i < 3; i++) new GameObject("Child").transform.SetParent(parent, true);
         parent.RemoveAllChildren();
         Assert.Equal(3, parent.childCount);
         Engine.Step();
         Assert.Equal(0, parent.childCount);
-        new GameObject("Child").transform.SetParent(parent);
+        new GameObject("Child").transform.SetParent(parent, true);
         parent.RemoveAllChildrenImmediate();
         Assert.Equal(0, parent.childCount);
     }

@@ -57,7 +57,8 @@ public class DrawTests : EngineTest
         Click(ui.Pen);
 
         var tex = new Texture2D(2, 2);
-        tex.SetPixels(new[] { Color.red, Color.green, Color.blue, Color.white });
+        var colors = new[] { new Color(1, 0, 0), new Color(0, 1, 0), new Color(0, 0, 1), Color.white };
+        for (int i = 0; i < 4; i++) tex.SetPixel(i % 2, i / 2, colors[i]);
         ui.colorPicker.sprite = Sprite.Create(tex, new Rect(0, 0, 2, 2), new Vector2(0.5f, 0.5f));
         Click(ui.ColorAreaBtn);
         Engine.Step();
@@ -76,13 +77,14 @@ public class DrawTests : EngineTest
 
         Stroke(100);
         Stroke(300);
-        Assert.Equal(new Color(0, 0, 1, 0.5f), p.paintTexture.GetPixel(200, 100));
-        Assert.Equal(new Color(0, 0, 1, 0.5f), p.paintTexture.GetPixel(200, 300));
+        var paint = (Texture2D)ui.RawImg.texture;
+        Assert.Equal(new Color(0, 0, 1, 0.5f), paint.GetPixel(200, 100));
+        Assert.Equal(new Color(0, 0, 1, 0.5f), paint.GetPixel(200, 300));
         Click(ui.BackBtn);
-        Assert.Equal(0, p.paintTexture.GetPixel(200, 300).a);
-        Assert.Equal(0.5f, p.paintTexture.GetPixel(200, 100).a);
+        Assert.Equal(0, paint.GetPixel(200, 300).a);
+        Assert.Equal(0.5f, paint.GetPixel(200, 100).a);
         Click(ui.ClearBtn);
-        Assert.Equal(0, p.paintTexture.GetPixel(200, 100).a);
+        Assert.Equal(0, paint.GetPixel(200, 100).a);
 
         var anim = ui.Content.GetComponent<DG.Tweening.DOTweenAnimation>();
         var label = ui.HideBtn.transform.Find("Label").GetComponent<TMPro.TextMeshProUGUI>();
@@ -122,11 +124,11 @@ public class DrawTests : EngineTest
     public void BackgroundRendererFillsTheScreenFrame()
     {
         var bg = new Texture2D(1, 1);
-        bg.SetPixel(0, 0, Color.green);
+        bg.SetPixel(0, 0, new Color(0, 1, 0));
         new GameObject("Cam").AddComponent<BackgroundRenderer>().backgroundTexture = bg;
         Engine.Step();
-        Assert.Equal(Color.green, Screen.frame.GetPixel(5, 5));
-        Assert.Equal(Color.green, Screen.frame.GetPixel(Screen.width - 1, Screen.height - 1));
+        Assert.Equal(new Color(0, 1, 0), Screen.frame.GetPixel(5, 5));
+        Assert.Equal(new Color(0, 1, 0), Screen.frame.GetPixel(Screen.width - 1, Screen.height - 1));
     }
 
     [Fact]

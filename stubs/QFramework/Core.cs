@@ -143,7 +143,6 @@ namespace QFramework
 
         public IUnRegister Register(string key, Action onEvent) => mEvents.Add((key, typeof(Action)), onEvent);
         public IUnRegister Register<T>(string key, Action<T> onEvent) => mEvents.Add((key, typeof(Action<T>)), onEvent);
-        public void UnRegister(string key, Action onEvent) => mEvents.Drop((key, typeof(Action)), onEvent);
         public void UnRegister<T>(string key, Action<T> onEvent) => mEvents.Drop((key, typeof(Action<T>)), onEvent);
         public void Send(string key) => (mEvents.Get((key, typeof(Action))) as Action)?.Invoke();
         public void Send<T>(string key, T e) => (mEvents.Get((key, typeof(Action<T>))) as Action<T>)?.Invoke(e);

@@ -57,7 +57,6 @@ namespace UnityEngine
             foreach (var b in Live()) if (b.isActiveAndEnabled) Send(b, "Update");
             RunCoroutines(false);
             Updating?.Invoke();
-            foreach (var b in Live()) if (b.isActiveAndEnabled) Send(b, "LateUpdate");
             Event.current = new Event { type = EventType.Repaint };
             foreach (var b in Live()) if (b.isActiveAndEnabled) Send(b, "OnGUI");
             RunCoroutines(true);
@@ -78,7 +77,7 @@ namespace UnityEngine
             coroutines.RemoveAll(c => c.done);
         }
 
-        // OnMouseEnter/Over/Exit, OnMouseDown/Drag/Up/UpAsButton, from Camera.main through the mouse.
+        // OnMouseEnter/Exit, OnMouseDown/Drag/Up/UpAsButton, from Camera.main through the mouse.
         static void MouseMessages()
         {
             GameObject over = null;
@@ -86,7 +85,6 @@ namespace UnityEngine
             if (cam != null && Physics.Raycast(cam.ScreenPointToRay(Input.mousePosition), out var hit)) over = hit.collider.gameObject;
             if (hovered != null && hovered != over) SendAll(hovered, "OnMouseExit");
             if (over != null && hovered != over) SendAll(over, "OnMouseEnter");
-            else if (over != null) SendAll(over, "OnMouseOver");
             hovered = over;
             if (Input.GetMouseButtonDown(0) && over != null) { pressed = over; SendAll(over, "OnMouseDown"); }
             else if (Input.GetMouseButton(0) && pressed != null) SendAll(pressed, "OnMouseDrag");
@@ -164,9 +162,7 @@ namespace UnityEngine
         public static float deltaTime { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
-        public static float realtimeSinceStartup => unscaledTime;
         public static float timeScale = 1;
-        public static float fixedDeltaTime = 0.02f;
         public static int frameCount { get; private set; }
         internal static void Advance()
         {
@@ -181,20 +177,17 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z, Delete = 127,
-        UpArrow = 273, DownArrow, RightArrow, LeftArrow,
-        F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
-        RightShift = 303, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt,
-        Mouse0 = 323, Mouse1, Mouse2
+        A = 97, C = 99, D, E, Q = 113, S = 115, V = 118, W,
+        F7 = 288, F8, F11 = 292, F12,
+        RightControl = 305, LeftControl,
+        Mouse0 = 323
     }
 
     // Input as the host sets it; GetKeyDown/Up and GetMouseButtonDown/Up compare with the last frame.
     public static class Input
     {
         static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), last = new HashSet<KeyCode>(), frameHeld = new HashSet<KeyCode>();
-        static Vector3 mouse, lastMouse, mouseDelta;
+        static Vector3 mouse;
         static float scroll, frameScroll;
 
         public static void SetKey(KeyCode key, bool isHeld) { if (isHeld) held.Add(key); else held.Remove(key); }
@@ -205,11 +198,10 @@ namespace UnityEngine
         internal static void BeginFrame()
         {
             frameHeld.Clear(); frameHeld.UnionWith(held);
-            mouseDelta = mouse - lastMouse; lastMouse = mouse;
             frameScroll = scroll; scroll = 0;
         }
         internal static void EndFrame() { last.Clear(); last.UnionWith(frameHeld); }
-        internal static void Reset() { held.Clear(); last.Clear(); frameHeld.Clear(); mouse = lastMouse = mouseDelta = Vector3.zero; scroll = frameScroll = 0; }
+        internal static void Reset() { held.Clear(); last.Clear(); frameHeld.Clear(); mouse = Vector3.zero; scroll = frameScroll = 0; }
 
         public static bool GetKey(KeyCode key) => frameHeld.Contains(key);
         public static bool GetKeyDown(KeyCode key) => frameHeld.Contains(key) && !last.Contains(key);
@@ -219,15 +211,6 @@ namespace UnityEngine
         public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
         public static Vector3 mousePosition => mouse;
         public static Vector2 mouseScrollDelta => new Vector2(0, frameScroll);
-        public static bool anyKey => frameHeld.Count > 0;
-        public static bool anyKeyDown => frameHeld.Any(k => !last.Contains(k));
-        public static float GetAxis(string axis) => axis switch
-        {
-            "Mouse X" => mouseDelta.x * 0.1f,
-            "Mouse Y" => mouseDelta.y * 0.1f,
-            "Mouse ScrollWheel" => frameScroll * 0.1f,
-            _ => 0
-        };
     }
 
     public class YieldInstruction { }
@@ -237,21 +220,12 @@ namespace UnityEngine
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public void Reset() { }
-    }
 
     public class AsyncOperation : YieldInstruction
     {
         float value;
         public float progress => value;
         public bool isDone { get; private set; }
-        public bool allowSceneActivation = true;
-        public int priority;
         public event Action<AsyncOperation> completed;
         // Host side: an operation is advanced and finished by whoever runs it.
         public void SetProgress(float p) => value = p;
@@ -261,14 +235,13 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour owner;
-        internal readonly IEnumerator root;
         readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         object waitingFor;
         float resumeAt;
         int yieldedFrame;
         internal bool stopped, done;
 
-        internal Coroutine(MonoBehaviour owner, IEnumerator routine) { this.owner = owner; root = routine; stack.Push(routine); }
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine) { this.owner = owner; stack.Push(routine); }
 
         internal void Tick(bool endOfFrame)
         {
@@ -308,20 +281,14 @@ namespace UnityEngine
     public static class Application
     {
         public static string dataPath = "";
-        public static string persistentDataPath => System.IO.Path.GetTempPath();
-        public static string streamingAssetsPath => dataPath + "/StreamingAssets";
         public static bool isPlaying => true;
-        public static void Quit() { }
-        public static void OpenURL(string url) => Debug.Log("OpenURL " + url);
     }
 
     public static class Debug
     {
         public static void Log(object message) => Console.WriteLine(message);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
         public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
         public static void LogError(object message) => Console.WriteLine("Error: " + message);
-        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
         public static void LogException(Exception e) { Engine.errors.Add(e); Console.WriteLine("Exception: " + e); }
     }
 
@@ -330,7 +297,7 @@ namespace UnityEngine
         public static string systemCopyBuffer = "";
     }
 
-    public enum EventType { MouseDown, MouseUp, MouseMove, MouseDrag, KeyDown, KeyUp, ScrollWheel, Repaint, Layout }
+    public enum EventType { Repaint }
     public class Event
     {
         public static Event current;
@@ -341,19 +308,12 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
     public class PropertyAttribute : Attribute { }
     public sealed class HeaderAttribute : PropertyAttribute { public HeaderAttribute(string header) { } }
-    public sealed class TooltipAttribute : PropertyAttribute { public TooltipAttribute(string tooltip) { } }
-    public sealed class SpaceAttribute : PropertyAttribute { public SpaceAttribute(float height = 8) { } }
     public sealed class RangeAttribute : PropertyAttribute { public RangeAttribute(float min, float max) { } }
-    public sealed class TextAreaAttribute : PropertyAttribute { public TextAreaAttribute(int minLines = 3, int maxLines = 3) { } }
     public sealed class ExecuteAlways : Attribute { }
-    public sealed class ExecuteInEditMode : Attribute { }
-    public sealed class DisallowMultipleComponent : Attribute { }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1, m_Type2;
+        public Type m_Type0;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
     }
-    public sealed class CreateAssetMenuAttribute : Attribute { public string fileName, menuName; public int order; }
 }

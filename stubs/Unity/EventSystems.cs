@@ -11,7 +11,6 @@ namespace UnityEngine.EventSystems
     public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
     public interface IPointerMoveHandler : IEventSystemHandler { void OnPointerMove(PointerEventData eventData); }
     public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
     public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
     public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
@@ -21,19 +20,15 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left = 0, Right = 1, Middle = 2 }
+        public enum InputButton { Left = 0 }
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
-        public Vector2 pressPosition { get; set; }
         public InputButton button { get; set; }
         public Camera pressEventCamera { get; set; }
-        public Camera enterEventCamera { get; set; }
-        public int clickCount { get; set; }
-        public bool dragging { get; set; }
     }
 
     /// <summary>
-    /// Host side: plays a pointer over a given object. Down, up, click and drag go to the nearest
+    /// Host side: plays a pointer over a given object. Down, click and drag go to the nearest
     /// object (self, then ancestors) with an active, enabled handler; enter, exit and move go to the
     /// object and each of its ancestors, as Unity's hover handling does. An object that is not
     /// active in the hierarchy cannot be under the pointer and gets nothing. The event camera is
@@ -48,9 +43,7 @@ namespace UnityEngine.EventSystems
         {
             if (!Over(go)) return;
             var e = Data(go, position ?? Center(go));
-            e.clickCount = 1;
             var press = Press(go, e);
-            Execute<IPointerUpHandler>(press, h => h.OnPointerUp(e));
             var click = Handler<IPointerClickHandler>(go);
             if (click != null && click == press) Execute<IPointerClickHandler>(click, h => h.OnPointerClick(e));
         }
@@ -59,27 +52,25 @@ namespace UnityEngine.EventSystems
         public static void Exit(GameObject go) { if (Over(go)) { var e = Data(go, Center(go)); Chain<IPointerExitHandler>(go, h => h.OnPointerExit(e)); } }
         public static void Move(GameObject go, Vector2 position) { if (Over(go)) { var e = Data(go, position); Chain<IPointerMoveHandler>(go, h => h.OnPointerMove(e)); } }
 
-        /// <summary>Press at from, begin drag, `steps` drag events adding up to delta, release, end drag.</summary>
+        /// <summary>Press at from, begin drag, `steps` drag events adding up to delta, end drag.</summary>
         public static void Drag(GameObject go, Vector2 from, Vector2 delta, int steps = 1)
         {
             if (!Over(go)) return;
             steps = Math.Max(1, steps);
             var e = Data(go, from);
-            var press = Press(go, e);
+            Press(go, e);
             var drag = Handler<IDragHandler>(go);
             if (drag != null)
             {
                 Execute<IBeginDragHandler>(drag, h => h.OnBeginDrag(e));
-                e.dragging = true;
                 for (int i = 1; i <= steps; i++)
                 {
                     e.delta = new Vector2(delta.x / steps, delta.y / steps);
                     e.position = new Vector2(from.x + delta.x * i / steps, from.y + delta.y * i / steps);
                     Execute<IDragHandler>(drag, h => h.OnDrag(e));
                 }
+                Execute<IEndDragHandler>(drag, h => h.OnEndDrag(e));
             }
-            Execute<IPointerUpHandler>(press, h => h.OnPointerUp(e));
-            if (drag != null) { Execute<IEndDragHandler>(drag, h => h.OnEndDrag(e)); e.dragging = false; }
         }
 
         /// <summary>Makes go the selected object; it gets OnSelect unless it already was selected.</summary>
@@ -95,7 +86,7 @@ namespace UnityEngine.EventSystems
         static PointerEventData Data(GameObject go, Vector2 position)
         {
             var cam = go.transform is RectTransform ? null : Camera.main;
-            return new PointerEventData { position = position, pressPosition = position, pressEventCamera = cam, enterEventCamera = cam };
+            return new PointerEventData { position = position, pressEventCamera = cam };
         }
 
         static Vector2 Center(GameObject go)
@@ -109,7 +100,7 @@ namespace UnityEngine.EventSystems
         }
 
         // Pointer down: a press elsewhere than the selection deselects; the press goes to the
-        // down handler, or else to the click handler; that object also gets the up.
+        // down handler, or else to the click handler.
         static GameObject Press(GameObject go, PointerEventData e)
         {
             if (Handler<ISelectHandler>(go) != selected) selected = null;

@@ -6,7 +6,6 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
     /// <summary>Base of all events: keeps the runtime listeners in the order they were added.</summary>
     [Serializable]
@@ -15,7 +14,6 @@ namespace UnityEngine.Events
         readonly List<Delegate> calls = new List<Delegate>();
         protected void Add(Delegate call) { if (call != null) calls.Add(call); }
         protected void Remove(Delegate call) { calls.RemoveAll(c => c.Equals(call)); }
-        public void RemoveAllListeners() => calls.Clear();
         // A copy, so listeners may add or remove listeners while the event runs.
         protected Delegate[] Snapshot() => calls.ToArray();
     }
@@ -32,15 +30,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => Add(call);
-        public void RemoveListener(UnityAction<T0> call) => Remove(call);
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> c in Snapshot()) c(arg0); }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1> call) => Add(call);
-        public void RemoveListener(UnityAction<T0, T1> call) => Remove(call);
-        public void Invoke(T0 arg0, T1 arg1) { foreach (UnityAction<T0, T1> c in Snapshot()) c(arg0, arg1); }
     }
 }

@@ -17,7 +17,6 @@ namespace UnityEngine
         [NonSerialized] string objName = "";
 
         public virtual string name { get => objName; set => objName = value; }
-        public int GetInstanceID() => id;
         public override string ToString() => $"{name} ({GetType().Name})";
         public override bool Equals(object other) => other is Object o ? this == o : other == null && destroyed;
         public override int GetHashCode() => id;
@@ -30,17 +29,9 @@ namespace UnityEngine
             return ReferenceEquals(a, b);
         }
         public static bool operator !=(Object a, Object b) => !(a == b);
-        public static implicit operator bool(Object o) => !(o is null) && !o.destroyed;
 
         public static T Instantiate<T>(T original) where T : Object => Instantiate(original, null, false);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => Instantiate(original, parent, false);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            var copy = Instantiate(original, null, false);
-            var t = (copy as GameObject)?.transform ?? (copy as Component)?.transform;
-            if (t != null) { t.position = position; t.rotation = rotation; }
-            return copy;
-        }
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
         {
             if (original is GameObject go) return (T)(Object)Cloner.Clone(go, parent, worldPositionStays);
@@ -72,10 +63,7 @@ namespace UnityEngine
             Engine.AllObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().FirstOrDefault();
     }
 
-    public class ScriptableObject : Object
-    {
-        public static T CreateInstance<T>() where T : ScriptableObject => (T)Activator.CreateInstance(typeof(T), true);
-    }
+    public class ScriptableObject : Object { }
 
     public sealed class GameObject : Object
     {
@@ -84,7 +72,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, new Type[0]) { }
         public GameObject(string name, params Type[] types)
         {
@@ -100,7 +87,6 @@ namespace UnityEngine
         public GameObject gameObject => this;
         public bool activeSelf => active;
         public bool activeInHierarchy => !destroyed && active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-        public bool CompareTag(string t) => tag == t;
         internal void SetActiveSilently(bool value) => active = value;
 
         public void SetActive(bool value)
@@ -115,8 +101,7 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var r in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                    if (r != null && GetComponent(r) == null) AddComponent(r);
+                if (GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
             var c = (Component)Activator.CreateInstance(type, true);
             c.Attach(this);
             if (activeInHierarchy) Engine.Wake(c);
@@ -136,21 +121,11 @@ namespace UnityEngine
 
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public Component GetComponent(Type type) => components.FirstOrDefault(c => type.IsInstanceOfType(c));
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
         public T[] GetComponents<T>() => components.OfType<T>().ToArray();
         public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) =>
             transform.SelfAndDescendants().Where(t => includeInactive || t.gameObject.activeInHierarchy)
                 .SelectMany(t => t.gameObject.components.OfType<T>()).ToArray();
-        public T GetComponentInParent<T>()
-        {
-            for (var t = transform; t != null; t = t.parent)
-            {
-                var c = t.gameObject.GetComponent<T>();
-                if (c != null) return c;
-            }
-            return default;
-        }
 
         public static GameObject Find(string name)
         {
@@ -167,8 +142,6 @@ namespace UnityEngine
             }
             return Engine.AllObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
         }
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-        public static GameObject FindGameObjectWithTag(string tag) => Engine.AllObjects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
 
         internal void DestroyNow()
         {
@@ -199,15 +172,10 @@ namespace UnityEngine
         public GameObject gameObject => owner;
         public Transform transform => owner?.transform;
         public override string name { get => owner?.name; set { if (owner != null) owner.name = value; } }
-        public string tag { get => owner.tag; set => owner.tag = value; }
-        public bool CompareTag(string t) => owner.tag == t;
         public T GetComponent<T>() => owner.GetComponent<T>();
         public Component GetComponent(Type type) => owner.GetComponent(type);
-        public bool TryGetComponent<T>(out T component) => owner.TryGetComponent(out component);
-        public T[] GetComponents<T>() => owner.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => owner.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => owner.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>() => owner.GetComponentInParent<T>();
     }
 
     public class Behaviour : Component
@@ -239,15 +207,6 @@ namespace UnityEngine
             return co;
         }
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.stopped = true; }
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (var co in Engine.coroutines.Where(c => c.root == routine)) co.stopped = true;
-        }
-        public void StopAllCoroutines()
-        {
-            foreach (var co in Engine.coroutines.Where(c => c.owner == this)) co.stopped = true;
-        }
-        public static void print(object message) => Debug.Log(message);
     }
 
     // Copies a GameObject hierarchy the way Unity serializes it: every component's serialized fields

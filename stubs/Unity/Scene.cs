@@ -9,18 +9,12 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        public float fieldOfView = 60, nearClipPlane = 0.3f, farClipPlane = 1000, depth;
-        public bool orthographic;
-        public float orthographicSize = 5;
-        public Color backgroundColor = Color.black;
-        public int cullingMask = -1;
+        public float fieldOfView = 60, nearClipPlane = 0.3f;
 
         public static Camera main => Engine.AllObjects()
             .Where(g => g.activeInHierarchy && g.tag == "MainCamera").Select(g => g.GetComponent<Camera>())
             .FirstOrDefault(c => c != null && c.enabled);
         public float aspect => Screen.width / (float)Screen.height;
-        public int pixelWidth => Screen.width;
-        public int pixelHeight => Screen.height;
         float TanHalf => Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
 
         Vector3 ViewPoint(Vector3 screen, float z) => new Vector3(
@@ -42,10 +36,8 @@ namespace UnityEngine
 
     public struct RaycastHit
     {
-        public Vector3 point, normal;
         public float distance;
         public Collider collider;
-        public Transform transform => collider?.transform;
     }
 
     public static class Physics
@@ -65,18 +57,16 @@ namespace UnityEngine
                 var point = t.TransformPoint(origin + dir.normalized * d);
                 float dist = Vector3.Distance(ray.origin, point);
                 if (dist > maxDistance || found && dist >= hit.distance) continue;
-                hit = new RaycastHit { point = point, distance = dist, collider = c, normal = -ray.direction };
+                hit = new RaycastHit { distance = dist, collider = c };
                 found = true;
             }
             return found;
         }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance = float.PositiveInfinity) =>
-            Raycast(new Ray(origin, direction), out hit, maxDistance);
     }
 
     public class Collider : Component
     {
-        public bool enabled = true, isTrigger;
+        public bool enabled = true;
         internal virtual Bounds? LocalBounds => null;
     }
     public class BoxCollider : Collider
@@ -87,11 +77,10 @@ namespace UnityEngine
     public class MeshCollider : Collider
     {
         Mesh mesh;
-        public bool convex;
         public Mesh sharedMesh { get => mesh ?? (mesh = GetComponent<MeshFilter>()?.sharedMesh); set => mesh = value; }
         internal override Bounds? LocalBounds => sharedMesh?.bounds;
     }
-    [Flags] public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
+    [Flags] public enum CollisionFlags { None = 0 }
     public class CharacterController : Collider
     {
         public CollisionFlags Move(Vector3 motion) { transform.position += motion; return CollisionFlags.None; }
@@ -125,13 +114,10 @@ namespace UnityEngine
         T Get<T>(string key, T fallback) => props.TryGetValue(key, out var v) && v is T t ? t : fallback;
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
         public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
-        public bool HasProperty(string name) => props.ContainsKey(name);
         public void SetColor(string name, Color value) => props[name] = value;
         public Color GetColor(string name) => Get(name, Color.white);
         public void SetFloat(string name, float value) => props[name] = value;
         public float GetFloat(string name) => Get(name, 0f);
-        public void SetInt(string name, int value) => props[name] = (float)value;
-        public int GetInt(string name) => (int)GetFloat(name);
         public void SetTexture(string name, Texture value) => props[name] = value;
         public Texture GetTexture(string name) => Get<Texture>(name, null);
         public void EnableKeyword(string keyword) => keywords.Add(keyword);
@@ -142,7 +128,6 @@ namespace UnityEngine
     public class Mesh : Object
     {
         Vector3[] verts = new Vector3[0];
-        public int[] triangles = new int[0];
         public Bounds bounds;
         public Vector3[] vertices { get => verts; set { verts = value; RecalculateBounds(); } }
         public void RecalculateBounds()
@@ -151,18 +136,15 @@ namespace UnityEngine
             bounds = new Bounds(verts[0], Vector3.zero);
             foreach (var v in verts) bounds.Encapsulate(v);
         }
-        public void Clear() { verts = new Vector3[0]; triangles = new int[0]; bounds = default; }
     }
 
     public class MeshFilter : Component
     {
         public Mesh sharedMesh;
-        public Mesh mesh { get => sharedMesh; set => sharedMesh = value; }
     }
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         [NonSerialized] Material instance;
         public Material sharedMaterial;
         public Material material
@@ -174,7 +156,6 @@ namespace UnityEngine
             }
             set { instance = sharedMaterial = value; }
         }
-        public Bounds bounds => new Bounds(transform.position, transform.lossyScale);
     }
 
     public class MeshRenderer : Renderer
@@ -185,14 +166,8 @@ namespace UnityEngine
     public class LineRenderer : Renderer
     {
         public Vector3[] points = new Vector3[0];
-        public float startWidth = 1, endWidth = 1, widthMultiplier = 1;
-        public Color startColor = Color.white, endColor = Color.white;
-        public bool useWorldSpace = true, loop;
+        public bool useWorldSpace = true;
         public int positionCount { get => points.Length; set => Array.Resize(ref points, value); }
-        public void SetPosition(int index, Vector3 position) => points[index] = position;
-        public Vector3 GetPosition(int index) => points[index];
-        public void SetPositions(Vector3[] positions) => points = (Vector3[])positions.Clone();
-        public int GetPositions(Vector3[] positions) { Array.Copy(points, positions, Math.Min(points.Length, positions.Length)); return points.Length; }
         // Bakes the line's points into the mesh in this object's local space.
         public void BakeMesh(Mesh mesh, Camera camera, bool useTransform = false) =>
             mesh.vertices = points.Select(p => useWorldSpace ? transform.InverseTransformPoint(p) : p).ToArray();
@@ -201,11 +176,10 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         public int samples { get; private set; }
-        public int channels { get; private set; }
         public int frequency { get; private set; }
         public float length => frequency == 0 ? 0 : samples / (float)frequency;
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
-            new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+            new AudioClip { name = name, samples = lengthSamples, frequency = frequency };
     }
 }
 
@@ -214,13 +188,9 @@ namespace UnityEngine.Networking
     public class DownloadHandler
     {
         public byte[] data { get; internal set; }
-        public string text => data == null ? null : System.Text.Encoding.UTF8.GetString(data);
     }
 
-    public class UnityWebRequestAsyncOperation : AsyncOperation
-    {
-        public UnityWebRequest webRequest { get; internal set; }
-    }
+    public class UnityWebRequestAsyncOperation : AsyncOperation { }
 
     // Reads a local file (path or file:// URL); a missing file gives an error.
     public class UnityWebRequest : IDisposable
@@ -228,7 +198,6 @@ namespace UnityEngine.Networking
         public string url { get; private set; }
         public string error { get; private set; }
         public DownloadHandler downloadHandler { get; } = new DownloadHandler();
-        public bool isDone { get; private set; }
         public static UnityWebRequest Get(string uri) => new UnityWebRequest { url = uri };
 
         public UnityWebRequestAsyncOperation SendWebRequest()
@@ -236,8 +205,7 @@ namespace UnityEngine.Networking
             var path = url.StartsWith("file://") ? url.Substring(7) : url;
             try { downloadHandler.data = System.IO.File.ReadAllBytes(path); }
             catch (Exception e) { error = "Cannot connect to destination host: " + e.Message; }
-            isDone = true;
-            var op = new UnityWebRequestAsyncOperation { webRequest = this };
+            var op = new UnityWebRequestAsyncOperation();
             op.Complete();
             return op;
         }

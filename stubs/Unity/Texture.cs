@@ -48,14 +48,6 @@ namespace UnityEngine
             if (x >= 0 && y >= 0 && x < width && y < height) px[y * width + x] = color;
         }
 
-        public Color[] GetPixels() => (Color[])px.Clone();
-
-        public void SetPixels(Color[] colors)
-        {
-            if (colors == null || colors.Length != px.Length) throw new ArgumentException("SetPixels needs width*height colors");
-            Array.Copy(colors, px, px.Length);
-        }
-
         public void Apply() { }
 
         /// <summary>Copies the screen frame's pixels in source (bottom-left origin) to (destX, destY).</summary>
@@ -239,13 +231,11 @@ namespace UnityEngine
     {
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; } // in pixels from the rect's bottom-left, as in Unity
-        public float pixelsPerUnit { get; private set; }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
         {
             if (texture == null) throw new ArgumentNullException(nameof(texture));
-            return new Sprite { texture = texture, rect = rect, pixelsPerUnit = pixelsPerUnit, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height) };
+            return new Sprite { texture = texture, rect = rect };
         }
     }
 

@@ -7,8 +7,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum Space { World, Self }
-
     public class Transform : Component, IEnumerable
     {
         [NonSerialized] Transform parentT;
@@ -21,11 +19,9 @@ namespace UnityEngine
         internal virtual void CopyLocal(Transform src) { localPos = src.localPos; localRot = src.localRot; localScl = src.localScl; }
 
         public Transform parent { get => parentT; set => SetParent(value, true); }
-        public Transform root => parentT == null ? this : parentT.root;
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
-        public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.parentT) if (t == p) return true; return false; }
         internal IEnumerable<Transform> SelfAndDescendants() => new[] { this }.Concat(children.ToList().SelectMany(c => c.SelfAndDescendants()));
 
         public Transform Find(string path)
@@ -39,7 +35,6 @@ namespace UnityEngine
             return t;
         }
 
-        public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays)
         {
             var before = Engine.ActiveStates(gameObject);
@@ -55,8 +50,6 @@ namespace UnityEngine
             if (p != null) p.children.Add(this); else if (!gameObject.destroyed) Engine.roots.Add(gameObject);
         }
 
-        IList<Transform> Siblings => parentT != null ? parentT.children : (IList<Transform>)Engine.roots.Select(g => g.transform).ToList();
-        public int GetSiblingIndex() => Siblings.IndexOf(this);
         public void SetSiblingIndex(int index)
         {
             if (parentT == null) return;
@@ -67,9 +60,7 @@ namespace UnityEngine
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
         public virtual Vector3 localPosition { get => localPos; set => localPos = value; }
-        public Quaternion localRotation { get => localRot; set => localRot = value; }
         public Vector3 localScale { get => localScl; set => localScl = value; }
-        public Vector3 localEulerAngles { get => localRot.eulerAngles; set => localRot = Quaternion.Euler(value); }
 
         public Vector3 position
         {
@@ -82,7 +73,6 @@ namespace UnityEngine
             set => localRot = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value;
         }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-        public Vector3 lossyScale => parentT == null ? localScl : Vector3.Scale(parentT.lossyScale, localScl);
         public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
         public Vector3 right => rotation * Vector3.right;
         public Vector3 up => rotation * Vector3.up;
@@ -101,31 +91,6 @@ namespace UnityEngine
         static float Div(float a, float b) => b == 0 ? 0 : a / b;
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
         public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-
-        public void Translate(Vector3 t, Space space = Space.Self) => position += space == Space.Self ? rotation * t : t;
-        public void Rotate(Vector3 euler, Space space = Space.Self)
-        {
-            var q = Quaternion.Euler(euler);
-            rotation = space == Space.Self ? rotation * q : q * rotation;
-        }
-        public void Rotate(Vector3 axis, float angle, Space space = Space.Self)
-        {
-            var q = Quaternion.AngleAxis(angle, axis);
-            rotation = space == Space.Self ? rotation * q : q * rotation;
-        }
-        public void RotateAround(Vector3 point, Vector3 axis, float angle)
-        {
-            var q = Quaternion.AngleAxis(angle, axis);
-            position = point + q * (position - point);
-            rotation = q * rotation;
-        }
-        public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
-        public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
-        public void LookAt(Vector3 worldPosition, Vector3 worldUp)
-        {
-            var d = worldPosition - position;
-            if (d.sqrMagnitude > 0) rotation = Quaternion.LookRotation(d, worldUp);
-        }
     }
 
     public class RectTransform : Transform
@@ -179,8 +144,5 @@ namespace UnityEngine
                 return new Rect(-pivotV.x * s.x, -pivotV.y * s.y, s.x, s.y);
             }
         }
-        public void SetSizeWithCurrentAnchors(RectTransform.Axis axis, float value) =>
-            sizeDelta = axis == Axis.Horizontal ? new Vector2(value - (rect.width - size.x), size.y) : new Vector2(size.x, value - (rect.height - size.y));
-        public enum Axis { Horizontal, Vertical }
     }
 }

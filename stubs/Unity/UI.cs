@@ -24,9 +24,7 @@ namespace UnityEngine.UI
     public class Graphic : MonoBehaviour
     {
         [SerializeField] Color m_Color = Color.white;
-        [SerializeField] bool m_RaycastTarget = true;
         public virtual Color color { get => m_Color; set => m_Color = value; }
-        public virtual bool raycastTarget { get => m_RaycastTarget; set => m_RaycastTarget = value; }
         public RectTransform rectTransform => transform as RectTransform;
         public virtual Texture mainTexture => Texture2D.whiteTexture;
     }
@@ -190,11 +188,7 @@ namespace UnityEngine.UI
         public int left { get; set; }
         public int right { get; set; }
         public int top { get; set; }
-        public int bottom { get; set; }
         public int horizontal => left + right;
-        public int vertical => top + bottom;
-        public RectOffset() { }
-        public RectOffset(int left, int right, int top, int bottom) { this.left = left; this.right = right; this.top = top; this.bottom = bottom; }
     }
 
     public abstract class LayoutGroup : MonoBehaviour
@@ -215,13 +209,9 @@ namespace UnityEngine.UI
             }
         }
 
-        [NonSerialized] readonly float[] min = new float[2], preferred = new float[2], flexible = new float[2];
-        public virtual float minWidth => min[0];
+        [NonSerialized] readonly float[] preferred = new float[2];
         public virtual float preferredWidth => preferred[0];
-        public virtual float flexibleWidth => flexible[0];
-        public virtual float minHeight => min[1];
         public virtual float preferredHeight => preferred[1];
-        public virtual float flexibleHeight => flexible[1];
 
         public virtual void CalculateLayoutInputHorizontal() { }   // rectChildren is computed on use
         public abstract void CalculateLayoutInputVertical();
@@ -230,7 +220,7 @@ namespace UnityEngine.UI
 
         protected void SetLayoutInputForAxis(float totalMin, float totalPreferred, float totalFlexible, int axis)
         {
-            min[axis] = totalMin; preferred[axis] = totalPreferred; flexible[axis] = totalFlexible;
+            preferred[axis] = totalPreferred;
         }
 
         // Places a child with top-left anchoring: pos is measured from the left (axis 0) or down
@@ -248,7 +238,6 @@ namespace UnityEngine.UI
         }
 
         protected virtual void OnEnable() { }
-        protected virtual void OnDisable() { }
         protected virtual void OnRectTransformDimensionsChange() { }
     }
 
