@@ -221,6 +221,7 @@ public class CameraTests : EngineTest
     [InlineData(KeyCode.W, 1, 0, 0)]
     [InlineData(KeyCode.S, -1, 0, 0)]
     [InlineData(KeyCode.A, 0, 0, 1)]
+    [InlineData(KeyCode.D, 0, 0, -1)]
     [InlineData(KeyCode.Q, 0, 1, 0)]
     [InlineData(KeyCode.E, 0, -1, 0)]
     public void FreeCameraKeysMoveAlongItsAxes(KeyCode key, float x, float y, float z)

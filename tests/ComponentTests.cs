@@ -129,7 +129,8 @@ public class ComponentTests : EngineTest
         return (cam, part);
     }
 
-    static void MouseDrag(Camera cam, GameObject go, Vector3 by)
+    // Gives whether the viewer camera was locked while the button was held.
+    static bool MouseDrag(Camera cam, GameObject go, Vector3 by)
     {
         var from = cam.WorldToScreenPoint(go.transform.position);
         Input.SetMousePosition(from);
@@ -137,8 +138,10 @@ public class ComponentTests : EngineTest
         Engine.Step();
         Input.SetMousePosition(cam.WorldToScreenPoint(go.transform.position + by));
         Engine.Step();
+        bool locked = Show3DCamera.instance.lockMove;
         Input.SetMouseButton(0, false);
         Engine.Step();
+        return locked;
     }
 
     [Fact]
@@ -155,7 +158,7 @@ public class ComponentTests : EngineTest
         Assert.Null(ended);
 
         objDrag.isOn = true;
-        MouseDrag(cam, part, new Vector3(2, 1, 0));
+        Assert.True(MouseDrag(cam, part, new Vector3(2, 1, 0)));
         Near(new Vector3(2, 1, 0), part.transform.position);
         Assert.Same(part, ended);
         Assert.False(Show3DCamera.instance.lockMove);
@@ -163,19 +166,6 @@ public class ComponentTests : EngineTest
         objDrag.OnDoubleClick();
         Engine.Wait(0.2f);
         Assert.Equal(Vector3.zero, part.transform.position);
-    }
-
-    [Fact]
-    public void ObjDragLocksTheViewerCameraWhileHeld()
-    {
-        var (cam, part) = DragScene();
-        IObjDrag objDrag = part.AddComponent<ObjDrag>();
-        objDrag.isOn = true;
-        Engine.Step();
-        Input.SetMousePosition(cam.WorldToScreenPoint(part.transform.position));
-        Input.SetMouseButton(0, true);
-        Engine.Step();
-        Assert.True(Show3DCamera.instance.lockMove);
     }
 
     [Fact]

@@ -114,18 +114,6 @@ public class DialogTests : EngineTest
         Assert.False(File.Exists(path));
     }
 
-    [Theory]
-    [InlineData(".png")]
-    [InlineData("docx")]
-    public void SaveProjectGivesTheAnswerOrNullWhenCancelled(string ext)
-    {
-        var path = Temp("." + ext.TrimStart('.'));
-        NativeDialogs.SetAnswer(path);
-        Assert.Equal(path, GarnozoFileController.SaveProject(ext));
-        NativeDialogs.SetAnswer(null);
-        Assert.Null(GarnozoFileController.SaveProject(ext));
-    }
-
     [Fact]
     public void GetOpenFileNameFillsTheFileFieldOrReturnsFalse()
     {

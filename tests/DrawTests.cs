@@ -141,16 +141,6 @@ public class DrawTests : EngineTest
     }
 
     [Fact]
-    public void FreeCameraMovesRightWithDAtGroundLevel()
-    {
-        var cam = new GameObject("Free", typeof(CharacterController), typeof(FreeCameraController));
-        Input.SetKey(KeyCode.D, true);
-        Engine.Step(5);
-        Assert.True(cam.transform.position.x > 0);
-        Assert.Equal(0, cam.transform.position.y);
-    }
-
-    [Fact]
     public void PartToggledOnOffOnPushesOneUndoEntryPerDrag()
     {
         Viewer();

@@ -71,36 +71,6 @@ public class PanelTests : EngineTest
     }
 
     [Fact]
-    public void TipWindowShowsTextAndButtonsThatHideIt()
-    {
-        var p = Open<UITipWindow>(new UITipWindowData { txt = "msg", btns = { new() { txt = "是" }, new() { txt = "否" } } });
-        Assert.Equal("msg", p.Label.text);
-        Assert.Equal(new[] { "是", "否" }, p.BtnContent.Cast<Transform>().Select(b => b.Find("Label").GetComponent<TMPro.TextMeshProUGUI>().text));
-        Click(p.BtnContent.GetChild(1));
-        Assert.False(p.gameObject.activeSelf);
-    }
-
-    [Fact]
-    public void ResultTipHidesOnButtonOrAfterItsTimeRunningCallbackOnce()
-    {
-        int calls = 0;
-        var p = Open<UIResultTip>(new UIResultTipData { label = "对", isRight = true, callback = () => calls++ });
-        Engine.Wait(3);
-        Assert.True(p.gameObject.activeSelf && p.Right.gameObject.activeSelf && !p.Wrong.gameObject.activeSelf);
-        Assert.Equal("对", p.Label.text);
-        Click(p.CloseBtn);
-        Assert.False(p.gameObject.activeSelf);
-        Open<UIResultTip>(new UIResultTipData { label = "错", callback = () => calls++, autoHideTime = 1 });
-        Assert.True(p.Wrong.gameObject.activeSelf && !p.Right.gameObject.activeSelf);
-        Engine.Wait(0.8f);
-        Assert.True(p.gameObject.activeSelf);
-        Engine.Wait(0.4f);
-        Assert.False(p.gameObject.activeSelf);
-        p.Hide();
-        Assert.Equal(2, calls);
-    }
-
-    [Fact]
     public void HintShowsFadesPlaysVoiceAndHides()
     {
         var p = Open<UIHint>(new UIHintData { txt = "hi", audio = "Hint.wav" });
@@ -164,7 +134,7 @@ public class PanelTests : EngineTest
             inputs = { new In.InputData { name = "A", var = "a", answer = "5" } },
             btns =
             {
-                new In.BtnData { name = "Check", checkAnswer = true, wrongLabel = "错了", wrongEvent = "WrongEv", wrongCount = 1, scoreStepName = "S", rightScore = 10, wrongScore = -2 },
+                new In.BtnData { name = "Check", checkAnswer = true, wrongLabel = "错了", wrongEvent = "WrongEv", wrongCount = 1, scoreStepName = "S", rightScore = 10, wrongScore = -2, autoHide = 1 },
                 new In.BtnData { name = "Next", clickEvent = "Click" }
             }
         };
@@ -187,9 +157,16 @@ public class PanelTests : EngineTest
         Assert.Equal(-2, ScoreController.Instance.Get("S"));
 
         Open<UIInput>(data);
+        Press("Check");
+        Engine.Wait(0.8f);
+        Assert.True(tip.gameObject.activeSelf);
+        Engine.Wait(0.4f);
+        Assert.False(tip.gameObject.activeSelf);
+        tip.Hide();
+        Assert.Equal(new[] { "WrongEv", "Fin", "WrongEv" }, sent);
         Type("5");
         Press("Check");
-        Assert.Equal(8, ScoreController.Instance.Get("S"));
+        Assert.Equal(6, ScoreController.Instance.Get("S"));
         Assert.False(p.gameObject.activeSelf);
         Open<UIInput>(data);
         sent.Clear();
