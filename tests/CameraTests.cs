@@ -221,6 +221,7 @@ public class CameraTests : EngineTest
     [InlineData(KeyCode.W, 1, 0, 0)]
     [InlineData(KeyCode.S, -1, 0, 0)]
     [InlineData(KeyCode.A, 0, 0, 1)]
+    [InlineData(KeyCode.D, 0, 0, -1)]
     [InlineData(KeyCode.Q, 0, 1, 0)]
     [InlineData(KeyCode.E, 0, -1, 0)]
     public void FreeCameraKeysMoveAlongItsAxes(KeyCode key, float x, float y, float z)
@@ -270,7 +271,7 @@ public class CameraTests : EngineTest
     {
         var go = Device(new XMLTool.Device { Name = "Pump", HighColor = "#FF0000", BoxColliderSize = "2,1,1", BoxColliderCenter = "0,0.5,0", Tip = "a\\nb" });
         var high = go.GetComponent<HighlightEffect>();
-        Assert.True(Color.red == high.outlineColor);
+        Assert.True(new Color(1, 0, 0) == high.outlineColor);
         var box = go.GetComponent<BoxCollider>();
         Near(new Vector3(2, 1, 1), box.size);
         Near(new Vector3(0, 0.5f, 0), box.center);

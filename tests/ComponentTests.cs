@@ -116,7 +116,7 @@ public class ComponentTests : EngineTest
     {
         var cam = MainCamera(new Vector3(0, 0, -10));
         var bake = Make<LineRendererToMesh>("Line", null, typeof(LineRenderer));
-        bake.lineRenderer.SetPositions(new[] { new Vector3(-2, 0, 0), new Vector3(2, 0.5f, 0) });
+        bake.lineRenderer.points = new[] { new Vector3(-2, 0, 0), new Vector3(2, 0.5f, 0) };
         Assert.False(Physics.Raycast(cam.ScreenPointToRay(cam.WorldToScreenPoint(new Vector3(1, 0.25f, 0))), out _));
         bake.BakeMesh();
         Assert.True(Physics.Raycast(cam.ScreenPointToRay(cam.WorldToScreenPoint(new Vector3(1, 0.25f, 0))), out var hit));
@@ -132,7 +132,8 @@ public class ComponentTests : EngineTest
         return (cam, part);
     }
 
-    static void MouseDrag(Camera cam, GameObject go, Vector3 by)
+    // Gives whether the viewer camera was locked while the button was held.
+    static bool MouseDrag(Camera cam, GameObject go, Vector3 by)
     {
         var from = cam.WorldToScreenPoint(go.transform.position);
         Input.SetMousePosition(from);
@@ -140,8 +141,10 @@ public class ComponentTests : EngineTest
         Engine.Step();
         Input.SetMousePosition(cam.WorldToScreenPoint(go.transform.position + by));
         Engine.Step();
+        bool locked = Show3DCamera.instance.lockMove;
         Input.SetMouseButton(0, false);
         Engine.Step();
+        return locked;
     }
 
     [Fact]
@@ -158,7 +161,7 @@ public class ComponentTests : EngineTest
         Assert.Null(ended);
 
         objDrag.isOn = true;
-        MouseDrag(cam, part, new Vector3(2, 1, 0));
+        Assert.True(MouseDrag(cam, part, new Vector3(2, 1, 0)));
         Near(new Vector3(2, 1, 0), part.transform.position);
         Assert.Same(part, ended);
         Assert.False(Show3DCamera.instance.lockMove);
@@ -166,19 +169,6 @@ public class ComponentTests : EngineTest
         objDrag.OnDoubleClick();
         Engine.Wait(0.2f);
         Assert.Equal(Vector3.zero, part.transform.position);
-    }
-
-    [Fact]
-    public void ObjDragLocksTheViewerCameraWhileHeld()
-    {
-        var (cam, part) = DragScene();
-        IObjDrag objDrag = part.AddComponent<ObjDrag>();
-        objDrag.isOn = true;
-        Engine.Step();
-        Input.SetMousePosition(cam.WorldToScreenPoint(part.transform.position));
-        Input.SetMouseButton(0, true);
-        Engine.Step();
-        Assert.True(Show3DCamera.instance.lockMove);
     }
 
     [Fact]
@@ -249,9 +239,9 @@ public class ComponentTests : EngineTest
     public void FontColorItemSetsTheGlowOnItsOwnMaterial()
     {
         var other = new GameObject("Other").AddComponent<TextMeshProUGUI>();
-        var text = Make<FontColorItem>("Text", f => { f.Glowcolor = Color.red; f.offset = 0.1f; f.inner = 0.2f; f.outer = 0.3f; f.power = 0.4f; }, typeof(TextMeshProUGUI));
+        var text = Make<FontColorItem>("Text", f => { f.Glowcolor = new Color(1, 0, 0); f.offset = 0.1f; f.inner = 0.2f; f.outer = 0.3f; f.power = 0.4f; }, typeof(TextMeshProUGUI));
         var mat = text.GetComponent<TextMeshProUGUI>().fontMaterial;
-        Assert.Equal(Color.red, mat.GetColor("_GlowColor"));
+        Assert.Equal(new Color(1, 0, 0), mat.GetColor("_GlowColor"));
         Assert.Equal(new[] { 0.1f, 0.2f, 0.3f, 0.4f }, new[] { "_GlowOffset", "_GlowInner", "_GlowOuter", "_GlowPower" }.Select(mat.GetFloat));
         Assert.True(mat.IsKeywordEnabled("GLOW_ON"));
         Assert.False(other.fontMaterial.IsKeywordEnabled("GLOW_ON"));
@@ -356,12 +346,12 @@ public class ComponentTests : EngineTest
     public void RemoveAllChildrenTakesEffectAtTheFrameEnd()
     {
         var parent = new GameObject("Parent").transform;
-        for (int i = 0; i < 3; i++) new GameObject("Child").transform.SetParent(parent);
+        for (int i = 0; i < 3; i++) new GameObject("Child").transform.SetParent(parent, true);
         parent.RemoveAllChildren();
         Assert.Equal(3, parent.childCount);
         Engine.Step();
         Assert.Equal(0, parent.childCount);
-        new GameObject("Child").transform.SetParent(parent);
+        new GameObject("Child").transform.SetParent(parent, true);
         parent.RemoveAllChildrenImmediate();
         Assert.Equal(0, parent.childCount);
     }
