@@ -119,10 +119,7 @@ public class Body3DController : MonoSingleton<Body3DController>
             {
                 foreach (var obj in selectedObjs.ToArray())
                 {
-                    if (obj == e.obj) continue;
-                    var other = obj.GetComponent<Body3DObjItem>();
-                    if (other != null && other.objToggle != null) other.objToggle.OnValueChanged.Invoke(false);
-                    else selectedObjs.Remove(obj);
+                    if (obj != e.obj && !TurnOff(obj)) selectedObjs.Remove(obj);
                 }
             }
             Body body = e.obj.GetComponent<Body3DObjItem>().body;
@@ -138,6 +135,18 @@ public class Body3DController : MonoSingleton<Body3DController>
                 UIKit.HidePanel<UIBody3DInfo>();
             }
         }
+    }
+
+    /// <summary>
+    /// Turns the part's toggle off, which lets go of it (colour off, OnBody3DSelected off); false
+    /// when it has no toggle.
+    /// </summary>
+    private static bool TurnOff(GameObject obj)
+    {
+        var item = obj.GetComponent<Body3DObjItem>();
+        if (item == null || item.objToggle == null) return false;
+        item.objToggle.OnValueChanged.Invoke(false);
+        return true;
     }
 
     /// <summary>
@@ -196,8 +205,7 @@ public class Body3DController : MonoSingleton<Body3DController>
     {
         foreach (var obj in selectedObjs.ToArray())
         {
-            var item = obj != null ? obj.GetComponent<Body3DObjItem>() : null;
-            if (item != null && item.objToggle != null) item.objToggle.OnValueChanged.Invoke(false);
+            TurnOff(obj);
         }
         moveObjs.Clear();
         activeObjs.Clear();
