@@ -37,9 +37,10 @@ public class Body3DObjItem:MonoBehaviour
     }
     private void OnChangeMatEvent(OnChangeMat t)
     {
+        // A body without a Renderer has no shader to change; Awake allows for one.
+        if (GetComponent<Renderer>() == null) return;
         if (t.shader != null)
         {
-            // Assumes a Renderer is present; Awake only checks for one when it reads the shader.
             GetComponent<Renderer>().material.shader =t.shader ;
         }
         else
@@ -102,9 +103,8 @@ public class Body3DObjItem:MonoBehaviour
                             });
                         }
                         RefreshDrag();
-                        // Registration is repeated on each on and never tied to destruction; only
-                        // an off removes it.
-                        if (isOn) TypeEventSystem.Global.Register<OnBody3DDragChanged>(OnBody3DDragHandler); 
+                        // An off removes the registration, and so does destroying the object.
+                        if (isOn) TypeEventSystem.Global.Register<OnBody3DDragChanged>(OnBody3DDragHandler).UnRegisterWhenGameObjectDestroyed(this); 
                         else TypeEventSystem.Global.UnRegister<OnBody3DDragChanged>(OnBody3DDragHandler);
                     }
                     

@@ -15,7 +15,8 @@ public class HighLightFlashItem : MonoBehaviour
         high = GetComponent<HighlightEffect>();
         high.outline = 0.01f;
         // Tweens the outline from 0.01 up to 1; a count of -1 loops forever, so OnComplete never
-        // fires in that case.
+        // fires in that case. A tween from an earlier Init is killed first.
+        if (dotw != null) dotw.Kill(false);
         dotw = DOTween.To(() => high.outline, (v) => high.outline = v, 1, time)
             .SetEase(Ease.OutFlash).SetLoops(count,LoopType.Yoyo).OnComplete(() =>
             {

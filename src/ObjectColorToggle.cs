@@ -37,8 +37,8 @@ public class ObjectColorToggle : MonoBehaviour
         {
             case State.On:
                 isOnColor.a = alpha;
-                // 保存当前纹理后再移除
-                savedTexture = mesh.material.mainTexture as Texture2D;
+                // 保存当前纹理后再移除; after a hover the texture is already off and saved
+                if (mesh.material.mainTexture != null) savedTexture = mesh.material.mainTexture as Texture2D;
                 mesh.material.mainTexture = null;
                 mesh.material.color = isOnColor;
                 break;

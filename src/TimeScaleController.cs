@@ -14,7 +14,7 @@ public class TimeScaleController : MonoBehaviour
     void Update()
     {
         // Applied every frame, so a key press takes effect on the next frame. Range only limits
-        // the Inspector slider, and F7 and F8 can step past 0 and 10.
+        // the Inspector slider: F8 can step past 10, and F7 stops at 0.
         Time.timeScale = animSpeed;
         if (Input.GetKeyUp(KeyCode.F8))
         {
@@ -23,7 +23,7 @@ public class TimeScaleController : MonoBehaviour
 
         if (Input.GetKeyUp(KeyCode.F7))
         {
-            animSpeed -= 1;
+            animSpeed = Mathf.Max(0, animSpeed - 1);
         }
         if (Input.GetKeyUp(KeyCode.F12))
         {
@@ -52,9 +52,9 @@ public class TimeScaleController : MonoBehaviour
                 strVal = strVal.Replace("(", "");
                 strVal = strVal.Replace(")", "");
           
-                // Clipboard text without a '|' gives only one part, and transformStrs[1] then
-                // throws.
+                // Clipboard text without a '|' is not a copied transform and is left alone.
                 string[] transformStrs = strVal.Split('|'); 
+                if (transformStrs.Length < 2) return;
                 gameObject.transform.position = Utility.GetVector3FromStrArray(transformStrs[0]);
                 gameObject.transform.eulerAngles = Utility.GetVector3FromStrArray(transformStrs[1]);
           

@@ -22,7 +22,7 @@ public class WebGLDownLoadFile : MonoSingleton<WebGLDownLoadFile>
     private IEnumerator WebGLDownloadWord(string json)
     {
         // Fetched with a web request because a WebGL build has no direct file access.
-        var request = UnityWebRequest.Get(Global.reportDemoPath);
+        using var request = UnityWebRequest.Get(Global.reportDemoPath);
         yield return request.SendWebRequest();
         if (!string.IsNullOrEmpty(request.error))
         {

@@ -97,6 +97,13 @@ namespace DG.Tweening
             return t;
         }
 
+        internal static int Kill(object target, bool complete)
+        {
+            int n = 0;
+            foreach (var t in tweens.ToArray()) if (t.active && ReferenceEquals(t.target, target)) { t.Kill(complete); n++; }
+            return n;
+        }
+
         internal static float L(float s, float e, float t) => t >= 1 ? e : t <= 0 ? s : s + (e - s) * t;
         internal static Vector3 L(Vector3 s, Vector3 e, float t) => new Vector3(L(s.x, e.x, t), L(s.y, e.y, t), L(s.z, e.z, t));
 
@@ -114,6 +121,8 @@ namespace DG.Tweening
 
     public static class ShortcutExtensions
     {
+        public static int DOKill(this Component target, bool complete = false) => DOTween.Kill(target, complete);
+
         public static TweenerCore<Vector3, Vector3, VectorOptions> DOMove(this Transform target, Vector3 endValue, float duration)
             => DOTween.Add<Vector3, Vector3, VectorOptions>(target, () => target.position, v => target.position = v, endValue, duration, DOTween.L);
 

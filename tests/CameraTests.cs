@@ -106,6 +106,7 @@ public class CameraTests : EngineTest
         var parts = Start.Find("Model/Body").GetComponentsInChildren<Body3DObjItem>(true);
         Assert.Equal(8, parts.Length);
         var original = parts[0].GetComponent<Renderer>().material.shader;
+        new GameObject("NoRenderer").AddComponent<Body3DObjItem>();
         Start.Command("click UIBody3D/RightBottom/LineMode");
         Assert.All(parts, p => Assert.Equal("URP/WhiteOutline", p.GetComponent<Renderer>().material.shader.name));
         Start.Command("click UIBody3D/RightBottom/LineMode");

@@ -70,15 +70,13 @@ public class ComponentTests : EngineTest
     }
 
     [Fact]
-    public void PasteWithoutSeparatorThrowsAfterMovingThePosition()
+    public void PasteWithoutSeparatorLeavesTheTransform()
     {
         var tsc = new GameObject("TimeScale").AddComponent<TimeScaleController>();
         tsc.gameObject.SetActive(true);
         GUIUtility.systemCopyBuffer = "4,5,6";
         Press(KeyCode.LeftControl, KeyCode.V);
-        Assert.Equal(new Vector3(4, 5, 6), tsc.transform.position);
-        Assert.IsType<System.IndexOutOfRangeException>(Assert.Single(Engine.errors));
-        Engine.errors.Clear();
+        Assert.Equal(Vector3.zero, tsc.transform.position);
     }
 
     [Fact]
@@ -196,6 +194,10 @@ public class ComponentTests : EngineTest
         objDrag.OnDoubleClick();
         Engine.Wait(0.2f);
         Assert.Equal(Vector3.zero, part.transform.position);
+
+        Object.Destroy(part);
+        Engine.Step();
+        TypeEventSystem.Global.Send<OnBody3DDragChanged>();
     }
 
     [Fact]
@@ -220,6 +222,11 @@ public class ComponentTests : EngineTest
         Assert.Equal(new Color(0.7254902f, 1, 0.84313726f, 0.5f), renderer.material.color);
         toggle.OnHover(false);
         Assert.Equal(new Color(1, 0, 0, 0.5f), renderer.material.color);
+        Assert.Same(texture, renderer.material.mainTexture);
+
+        toggle.OnHover(true);
+        toggle.SetColor(ObjectColorToggle.State.On);
+        toggle.SetColor(ObjectColorToggle.State.Off);
         Assert.Same(texture, renderer.material.mainTexture);
     }
 

@@ -164,6 +164,11 @@ namespace UnityEngine
         }
     }
 
+    public class MissingReferenceException : Exception
+    {
+        public MissingReferenceException(string message) : base(message) { }
+    }
+
     public class Component : Object
     {
         [NonSerialized] GameObject owner;
@@ -172,8 +177,11 @@ namespace UnityEngine
         public GameObject gameObject => owner;
         public Transform transform => owner?.transform;
         public override string name { get => owner?.name; set { if (owner != null) owner.name = value; } }
-        public T GetComponent<T>() => owner.GetComponent<T>();
-        public Component GetComponent(Type type) => owner.GetComponent(type);
+        public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
+        // As in Unity, a destroyed component can no longer be asked for its object's components.
+        public Component GetComponent(Type type) => destroyed
+            ? throw new MissingReferenceException("The object of type '" + GetType().Name + "' has been destroyed but you are still trying to access it.")
+            : owner.GetComponent(type);
         public T GetComponentInChildren<T>(bool includeInactive = false) => owner.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => owner.GetComponentsInChildren<T>(includeInactive);
     }

@@ -147,8 +147,8 @@ namespace QFramework.Example
         {
             // Removed automatically when this panel's GameObject is destroyed.
             TypeEventSystem.Global.Register<OnModuleQuit>(OnModuleQuithandler).UnRegisterWhenGameObjectDestroyed(this);
-            StringEventSystem.Global.Register("OnUIBody3DMenuTreeClose",OnUIBody3DMenuTreeClose);
-            StringEventSystem.Global.Register("OnUIDrawClose",() => DrawBtn.isOn = false);
+            StringEventSystem.Global.Register("OnUIBody3DMenuTreeClose",OnUIBody3DMenuTreeClose).UnRegisterWhenGameObjectDestroyed(this);
+            StringEventSystem.Global.Register("OnUIDrawClose",() => DrawBtn.isOn = false).UnRegisterWhenGameObjectDestroyed(this);
 
             loader = ResLoader.Allocate();
             // Stored once here so that un-hiding can animate the left bar back to its authored
@@ -692,6 +692,7 @@ namespace QFramework.Example
 
         protected override void OnClose()
         {
+            loader.Recycle2Cache();
         }
 
         /// <summary>

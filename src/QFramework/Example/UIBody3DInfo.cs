@@ -214,6 +214,7 @@ namespace QFramework.Example
         }
         protected override void OnClose()
         {
+            loader.Recycle2Cache();
         }
 
         

@@ -181,6 +181,10 @@ namespace QFramework.Example
 
 		protected override void OnHide()
 		{
+			// Update stops with the panel, so the part under Point lets go of its name and hover now.
+			if (isObjectHit) OnExitBody(currentHitObject);
+			currentHitObject = null;
+			isObjectHit = false;
 			dragItem?.OnBeginDragEvent.RemoveListener(OnBeginDrag);
 			dragItem?.OnEndDragEvent.RemoveListener(OnEndDrag);
 		}

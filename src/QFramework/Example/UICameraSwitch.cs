@@ -64,6 +64,8 @@ namespace QFramework.Example
 		}
         public void SetNear()
 		{
+			// A preset's tweens replace those of the one before.
+			Camera.main.transform.DOKill();
 			Camera.main.transform.DOMove(mData.nearPos,mData.nearTime);
 			// Move and rotate share one duration so the camera arrives at its position and angle
 			// together.
@@ -71,6 +73,7 @@ namespace QFramework.Example
         }
 		public void SetNormal()
 		{
+			Camera.main.transform.DOKill();
 			Camera.main.transform.DOMove(mData.normalPos, mData.normalTime);
 			Camera.main.transform.DORotate(mData.normalRot, mData.normalTime, RotateMode.Fast);
 		}
@@ -133,6 +136,8 @@ namespace QFramework.Example
                 {
                     Near.isOn = false;
                     Far.isOn = false;
+					// Free movement takes over from a preset tween still running.
+					Camera.main.transform.DOKill();
 					if(firstFreeMove)
 					{
                         UIKit.OpenPanelAsync<UITipWindow>(UILevel.PopUI, new UITipWindowData() { txt= "已切换至自由移动视角，点右下角按钮可回到预制视角。", btns=new List<UITipWindowData.ItemData>() { new UITipWindowData.ItemData() { txt="确定" } } }).ToAction().StartGlobal();

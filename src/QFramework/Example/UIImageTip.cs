@@ -18,6 +18,7 @@ namespace QFramework.Example
 	public class UIImageTip : UIPanel
 	{
         private DOTweenAnimation loadingAnim;
+        private ResLoader loader;
         public const string Name = "UIImageTip";
         [SerializeField]
         public Image Bg;
@@ -44,7 +45,9 @@ namespace QFramework.Example
             Img.gameObject.SetActive(false);
             // Reset before loading so the old offset does not show while the spinner is up.
             Img.GetComponent<RectTransform>().anchoredPosition =Vector2.zero;
-            var loader = ResLoader.Allocate();
+            // The previous open's loader is let go first, with a load it has not finished.
+            loader?.Recycle2Cache();
+            loader = ResLoader.Allocate();
             var path = Global.imagePath + mData.imgPath;
             loader.Add2Load(NetImageResUtil.ToNetImageResName(path), (bo, res) =>
             {
@@ -91,7 +94,7 @@ namespace QFramework.Example
 
         protected override void OnClose()
         {
-
+            loader?.Recycle2Cache();
         }
         
         protected override void ClearUIComponents()
