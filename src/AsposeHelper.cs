@@ -24,8 +24,8 @@ public class AsposeHelper : MonoBehaviour
         }
         // Takes the text after the first dot, so "report.docx" gives "docx". A file name with no
         // dot throws here.
-        string p1 = Path.GetFileName(Global.reportDemoPath).Split('.')[1];
-        string filePath = GarnozoFileController.SaveProject(p1);
+        string ext = Path.GetFileName(Global.reportDemoPath).Split('.')[1];
+        string filePath = GarnozoFileController.SaveProject(ext);
         if (!string.IsNullOrEmpty(filePath))
         {
             doc.Save(filePath);

@@ -20,7 +20,7 @@ public class FreeCameraController : MonoBehaviour
     private float xRotation=0; // 垂直旋转角度
     private float yRotation=0; // 水平旋转角度
     
-    private CharacterController ctrlor;
+    private CharacterController controller;
     
 
     void Awake()
@@ -30,7 +30,7 @@ public class FreeCameraController : MonoBehaviour
         // Keeps the camera across scene loads.
         DontDestroyOnLoad(this);
         
-        ctrlor = GetComponent<CharacterController>();
+        controller = GetComponent<CharacterController>();
         
         // The rotation speed follows the app setting from its first value onwards and replaces the
         // Inspector value.
@@ -62,42 +62,42 @@ public class FreeCameraController : MonoBehaviour
                 Vector3 movementW = transform.TransformDirection(Vector3.forward);
                 // Movement goes through CharacterController.Move so collisions are applied; a
                 // CharacterController has to be on this object.
-                ctrlor.Move(movementW * moveSpeed * Time.deltaTime);
+                controller.Move(movementW * moveSpeed * Time.deltaTime);
             }
 
             // S键移动
             if (Input.GetKey(KeyCode.S))
             {
                 Vector3 movementS = transform.TransformDirection(Vector3.back);
-                ctrlor.Move(movementS * moveSpeed * Time.deltaTime);
+                controller.Move(movementS * moveSpeed * Time.deltaTime);
             }
 
             // A键移动
             if (Input.GetKey(KeyCode.A))
             {
                 Vector3 movementA = transform.TransformDirection(Vector3.left);
-                ctrlor.Move(movementA * moveSpeed * Time.deltaTime); // 沿-X方向
+                controller.Move(movementA * moveSpeed * Time.deltaTime); // 沿-X方向
             }
 
             // D键移动
             if (Input.GetKey(KeyCode.D))
             {
                 Vector3 movementD = transform.TransformDirection(Vector3.right);
-                ctrlor.Move(movementD * moveSpeed * Time.deltaTime);
+                controller.Move(movementD * moveSpeed * Time.deltaTime);
             }
 
             // Q键向上移动
             if (Input.GetKey(KeyCode.Q))
             {
                 Vector3 movementQ = transform.TransformDirection(Vector3.up);
-                ctrlor.Move(movementQ * moveSpeed * Time.deltaTime);
+                controller.Move(movementQ * moveSpeed * Time.deltaTime);
             }
 
             // E键向下移动
             if (Input.GetKey(KeyCode.E))
             {
                 Vector3 movementE = transform.TransformDirection(Vector3.down);
-                ctrlor.Move(movementE * moveSpeed * Time.deltaTime);
+                controller.Move(movementE * moveSpeed * Time.deltaTime);
             }
         }
 
@@ -143,7 +143,7 @@ public class FreeCameraController : MonoBehaviour
     }
 
     // 看向指定方向
-    //警告：xRor限制可能失效
+    //警告：xRotation限制可能失效
     public void LookAtPos( Vector3 direction)
     {
         // 应用旋转
@@ -152,9 +152,9 @@ public class FreeCameraController : MonoBehaviour
         
         SyncRotation(); // 同步旋转值
     }
-    public void Rotate(Vector3 eulerAngels)
+    public void Rotate(Vector3 eulerAngles)
     {
-        transform.eulerAngles = eulerAngels;
+        transform.eulerAngles = eulerAngles;
         SyncRotation(); // 同步旋转值
     }
 

@@ -31,7 +31,7 @@ public class Global : Singleton<Global>
     }
     
     //平台运行状态
-    public static AppType appTpe = AppType.UnKnow;
+    public static AppType appType = AppType.UnKnow;
     
     //数据表路径
     public static string dataPath = Application.dataPath + "/../Data";

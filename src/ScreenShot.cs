@@ -12,13 +12,13 @@ using System.Collections.Generic;
 
         public void Shot(Action<string> callBack)
         {
-            StartCoroutine(ScrrenCapture(callBack));
+            StartCoroutine(CaptureScreen(callBack));
         }
 
         /// <summary>
         /// Must run as a coroutine. callBack receives a PNG data URL of the whole screen.
         /// </summary>
-        private IEnumerator ScrrenCapture(Action<string> callBack)
+        private IEnumerator CaptureScreen(Action<string> callBack)
         {
             // Waits until rendering ends so that ReadPixels copies the finished frame.
             yield return new WaitForEndOfFrame();

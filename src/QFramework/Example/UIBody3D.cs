@@ -146,7 +146,7 @@ namespace QFramework.Example
         protected override void OnInit(IUIData uiData = null)
         {
             // Removed automatically when this panel's GameObject is destroyed.
-            TypeEventSystem.Global.Register<OnModuleQuit>(OnModuleQuithandler).UnRegisterWhenGameObjectDestroyed(this);
+            TypeEventSystem.Global.Register<OnModuleQuit>(OnModuleQuitHandler).UnRegisterWhenGameObjectDestroyed(this);
             StringEventSystem.Global.Register("OnUIBody3DMenuTreeClose",OnUIBody3DMenuTreeClose).UnRegisterWhenGameObjectDestroyed(this);
             StringEventSystem.Global.Register("OnUIDrawClose",() => DrawBtn.isOn = false).UnRegisterWhenGameObjectDestroyed(this);
 
@@ -482,7 +482,7 @@ namespace QFramework.Example
             }
         }
         
-        private void OnModuleQuithandler(OnModuleQuit quit)
+        private void OnModuleQuitHandler(OnModuleQuit quit)
         {
             this.Hide();
         }
@@ -593,15 +593,15 @@ namespace QFramework.Example
                 // Add/Sub buttons.
                 temp.GetComponent<Toggle>().interactable = false;
                 GameObject btnAddObj=temp.transform.Find("Content/Btns/Add").gameObject;
-                GameObject btnDoObj=temp.transform.Find("Content/Btns/Sub").gameObject;
+                GameObject btnSubObj=temp.transform.Find("Content/Btns/Sub").gameObject;
                 // Both buttons are renamed to the body name, and the listeners read the name back
                 // to find their BodyListItem.
-                btnAddObj.name = btnDoObj.name = body.Name;
+                btnAddObj.name = btnSubObj.name = body.Name;
                 btnAddObj.GetComponent<Button>().onClick.AddListener(() =>
                 {
                     bodyListIndex[btnAddObj.name]?.Add();
                 });
-                btnDoObj.GetComponent<Button>().onClick.AddListener(() =>
+                btnSubObj.GetComponent<Button>().onClick.AddListener(() =>
                 {
                     bodyListIndex[btnAddObj.name]?.Sub();
                 });

@@ -26,7 +26,7 @@ namespace QFramework.Example
         /// </summary>
         protected override void OnInit(IUIData uiData = null)
         {
-            TypeEventSystem.Global.Register<OnModuleQuit>(OnModuleQuithandler).UnRegisterWhenGameObjectDestroyed(this);
+            TypeEventSystem.Global.Register<OnModuleQuit>(OnModuleQuitHandler).UnRegisterWhenGameObjectDestroyed(this);
             loader = ResLoader.Allocate();
             Group.onValueChanged.AddListener((isOn) =>
             {
@@ -157,7 +157,7 @@ namespace QFramework.Example
             });
         }
 
-        void OnModuleQuithandler(OnModuleQuit quit)
+        void OnModuleQuitHandler(OnModuleQuit quit)
         {
             Hide();
         }
@@ -168,7 +168,7 @@ namespace QFramework.Example
         public void RefreshTipPath()
         {
             ListContent.RemoveAllChildren();
-            ListItemFacotry(mData.body);
+            ListItemFactory(mData.body);
         }
         public void Refresh()
         {
@@ -186,14 +186,14 @@ namespace QFramework.Example
         /// Walks from the part up to the root, adding each entry as first sibling, so the root ends
         /// up first. E.g. Heart under Chest under Body shows Body/Chest/Heart/.
         /// </summary>
-        public void ListItemFacotry(Body body)
+        public void ListItemFactory(Body body)
         {
             GameObject item = GameObject.Instantiate(ListItem.gameObject, ListContent);
             item.transform.Find("Label").GetComponent<TextMeshProUGUI>().text = body.Name + "/";
             item.transform.SetAsFirstSibling();
             if (body.parent != null)
             {
-                ListItemFacotry(body.parent);
+                ListItemFactory(body.parent);
             }
         }
 

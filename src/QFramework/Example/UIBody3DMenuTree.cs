@@ -223,7 +223,7 @@ namespace QFramework.Example
             // The tree is built once here from the OnInit payload; the panel closes on module quit,
             // so the next module's open builds its own tree.
             mData = uiData as UIBody3DMenuTreeData ?? new UIBody3DMenuTreeData();
-            TypeEventSystem.Global.Register<OnModuleQuit>(OnModuleQuithandler).UnRegisterWhenGameObjectDestroyed(this);
+            TypeEventSystem.Global.Register<OnModuleQuit>(OnModuleQuitHandler).UnRegisterWhenGameObjectDestroyed(this);
             Close.onClick.AddListener(() =>
             {
                 Hide();
@@ -253,7 +253,7 @@ namespace QFramework.Example
             BuildTreeUI(mData.body);
         }
 
-        void OnModuleQuithandler(OnModuleQuit quit)
+        void OnModuleQuitHandler(OnModuleQuit quit)
         {
             CloseSelf();
         }
@@ -379,13 +379,13 @@ namespace QFramework.Example
                                 groupTip = "(组)";
                                 CheckChildren(subContent, str);
                             }
-                            var searchItemLable = searchItemBtn.transform.Find("Label");
-                            if (searchItemLable != null)
+                            var searchItemLabel = searchItemBtn.transform.Find("Label");
+                            if (searchItemLabel != null)
                             {
-                                var searchItemLableTxt = searchItemLable.GetComponent<TextMeshProUGUI>();
-                                if (searchItemLableTxt!=null)
+                                var searchItemLabelTxt = searchItemLabel.GetComponent<TextMeshProUGUI>();
+                                if (searchItemLabelTxt!=null)
                                 {
-                                    searchItemLableTxt.text = $"{groupTip}{labelstr}>";
+                                    searchItemLabelTxt.text = $"{groupTip}{labelstr}>";
                                 }
                             }
                         }

@@ -30,7 +30,7 @@ namespace QFramework.Example
 			var selfPanel = this;
 			// Any module quit hides this panel; the registration lives until this panel's
 			// GameObject is destroyed.
-			TypeEventSystem.Global.Register<OnModuleQuit>(OnModuleQuithandler).UnRegisterWhenGameObjectDestroyed(selfPanel);
+			TypeEventSystem.Global.Register<OnModuleQuit>(OnModuleQuitHandler).UnRegisterWhenGameObjectDestroyed(selfPanel);
 
 			mData = uiData as UIBody3DMouseData ?? new UIBody3DMouseData();
 			dragItem = Content.GetComponent<UIDragItem>();
@@ -51,7 +51,7 @@ namespace QFramework.Example
 				}
 			});
 		}
-		private void OnModuleQuithandler(OnModuleQuit quit)
+		private void OnModuleQuitHandler(OnModuleQuit quit)
 		{
 			Hide();
 		}

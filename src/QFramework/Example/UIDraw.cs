@@ -213,28 +213,28 @@ namespace QFramework.Example
 		public void RefreshPenSize()
 		{
 			// Slider position as a fraction, from 0 to 1; a higher fraction gives a smaller
-			// brushSiez, since it is added with a factor of 1 - percent.
+			// brushSize, since it is added with a factor of 1 - percent.
 			float percent = PenSizeSlider.value / PenSizeSlider.maxValue;
 			if (Eraser.isOn == true)
 			{
-				float brushSiez = (PaintingParams.EraserSizeMaxValue + (1 - percent) * PaintingParams.EraserSizeFactor);
-				// brushWidth is brushSiez scaled by the aspect ratio; for example, at 1920x1080
-				// and brushSiez 20 it is 1080/1920*20 = 11.25.
-				float brushWidth = Screen.height / (float)Screen.width * brushSiez;
-				ScreenShotPainter.instance.SetEraserSize(brushSiez, brushWidth);
-                float widthLevel = Screen.width / brushSiez;
+				float brushSize = (PaintingParams.EraserSizeMaxValue + (1 - percent) * PaintingParams.EraserSizeFactor);
+				// brushWidth is brushSize scaled by the aspect ratio; for example, at 1920x1080
+				// and brushSize 20 it is 1080/1920*20 = 11.25.
+				float brushWidth = Screen.height / (float)Screen.width * brushSize;
+				ScreenShotPainter.instance.SetEraserSize(brushSize, brushWidth);
+                float widthLevel = Screen.width / brushSize;
 				// Both axes divide Screen.width, so the preview icon is scaled by the same ratio
 				// in x and y.
-				float heightLevel = Screen.width / brushSiez;
+				float heightLevel = Screen.width / brushSize;
                 Icon.transform.localScale = new Vector3(widthLevel / Icon.rectTransform.rect.width, heightLevel / Icon.rectTransform.rect.height, 1f);
             }
 			else
 			{
-				float brushSiez = (PaintingParams.BrushSizeMaxValue + (1 - percent) * PaintingParams.BrushSizeFactor);
-				float brushWidth = Screen.height / (float)Screen.width * brushSiez;
-				ScreenShotPainter.instance.SetPaintingSize(brushSiez, brushWidth);
-				float widthLevel = Screen.width / brushSiez;
-				float heightLevel = Screen.width / brushSiez;
+				float brushSize = (PaintingParams.BrushSizeMaxValue + (1 - percent) * PaintingParams.BrushSizeFactor);
+				float brushWidth = Screen.height / (float)Screen.width * brushSize;
+				ScreenShotPainter.instance.SetPaintingSize(brushSize, brushWidth);
+				float widthLevel = Screen.width / brushSize;
+				float heightLevel = Screen.width / brushSize;
 				Icon.transform.localScale = new Vector3(widthLevel / Icon.rectTransform.rect.width, heightLevel / Icon.rectTransform.rect.height, 1f);
             }
 			Penvalue.text = PenSizeSlider.value.ToString();

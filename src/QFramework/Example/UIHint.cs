@@ -81,13 +81,13 @@ namespace QFramework.Example
 			}
         }
 
-		public void SetItem(float alph)
+		public void SetItem(float alpha)
 		{
-			ItemPrefab.DOFade(alph, 0.5f);
-			Label.DOFade(alph, 0.5f);
+			ItemPrefab.DOFade(alpha, 0.5f);
+			Label.DOFade(alpha, 0.5f);
 			// The icon shows only at full opacity and when the data asks for it; any other alpha,
 			// including mid-fade values, hides it at once.
-			Icon.gameObject.SetActive(alph == 1 && mData.isShowIcon);
+			Icon.gameObject.SetActive(alpha == 1 && mData.isShowIcon);
         }
 
         protected override void OnShow()

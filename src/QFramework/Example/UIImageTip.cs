@@ -49,9 +49,9 @@ namespace QFramework.Example
             loader?.Recycle2Cache();
             loader = ResLoader.Allocate();
             var path = Global.imagePath + mData.imgPath;
-            loader.Add2Load(NetImageResUtil.ToNetImageResName(path), (bo, res) =>
+            loader.Add2Load(NetImageResUtil.ToNetImageResName(path), (success, res) =>
             {
-                if (bo)
+                if (success)
                 {
                     Img.sprite = Utility.GetSprite(res.Asset as Texture2D);
 

@@ -93,20 +93,20 @@ namespace QFramework.Example
             BtnContent.RemoveAllChildren();
 
             //按钮初始化
-            foreach (var variable in mData.btns)
+            foreach (var btn in mData.btns)
             {
                 var item = GameObject.Instantiate(BtnItem.gameObject, BtnContent);
-                item.transform.Find("Label").GetComponent<TextMeshProUGUI>().text = variable.name;
+                item.transform.Find("Label").GetComponent<TextMeshProUGUI>().text = btn.name;
                 // The button object is named after its label, so each button can be found by name.
-                item.name = variable.name;
+                item.name = btn.name;
                 item.GetComponent<Button>().onClick.AddListener(() => {
-                    if (variable.checkAnswer)
+                    if (btn.checkAnswer)
                     {
                         if (Check())
                         {
-                            if (!string.IsNullOrEmpty(variable.scoreStepName))
+                            if (!string.IsNullOrEmpty(btn.scoreStepName))
                             {
-                                ScoreController.Instance.Add(variable.scoreStepName, variable.rightScore);
+                                ScoreController.Instance.Add(btn.scoreStepName, btn.rightScore);
                             }
                             Hide();
                         }
@@ -114,29 +114,29 @@ namespace QFramework.Example
                         {
                             // Once curCount reaches wrongCount the panel closes without scoring or
                             // a tip. With a wrongCount of 0 the first wrong answer closes it.
-                            if (curCount >= variable.wrongCount)
+                            if (curCount >= btn.wrongCount)
                             {
                                 Hide();
                                 return;
                             }
-                            if (!string.IsNullOrEmpty(variable.scoreStepName))
+                            if (!string.IsNullOrEmpty(btn.scoreStepName))
                             {
                                 // Each wrong attempt under the limit adds wrongScore again, so
                                 // repeated mistakes add up.
-                                ScoreController.Instance.Add(variable.scoreStepName, variable.wrongScore);
+                                ScoreController.Instance.Add(btn.scoreStepName, btn.wrongScore);
                             }
                             curCount++;
                             UIResultTipData data = new UIResultTipData();
-                            data.label = variable.wrongLabel;
+                            data.label = btn.wrongLabel;
                             data.isRight = false;
                             data.callback = () =>
                             {
-                                if (!string.IsNullOrEmpty(variable.wrongEvent))
+                                if (!string.IsNullOrEmpty(btn.wrongEvent))
                                 {
-                                    StringEventSystem.Global.Send(variable.wrongEvent);
+                                    StringEventSystem.Global.Send(btn.wrongEvent);
                                 }
                             };
-                            data.autoHideTime = variable.autoHide;
+                            data.autoHideTime = btn.autoHide;
                             // The wrong event fires only from the tip's callback, after the result
                             // tip is done.
                             UIKit.OpenPanelAsync<UIResultTip>(UILevel.PopUI, data).ToAction().Start(this);
@@ -147,9 +147,9 @@ namespace QFramework.Example
                         // Buttons that do not check answers hide first; the finished event from
                         // OnHide is sent before the click event.
                         Hide();
-                        if (!string.IsNullOrEmpty(variable.clickEvent))
+                        if (!string.IsNullOrEmpty(btn.clickEvent))
                         {
-                            StringEventSystem.Global.Send(variable.clickEvent);
+                            StringEventSystem.Global.Send(btn.clickEvent);
                         }
                     }
                 });

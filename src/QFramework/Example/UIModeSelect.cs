@@ -30,7 +30,7 @@ namespace QFramework.Example
                 // Hide comes first so this panel is gone before module select opens.
                 Hide();
                 // The mode is set before module select opens, so that panel can read it.
-                Global.appTpe = Global.AppType.Study;
+                Global.appType = Global.AppType.Study;
                 // Started globally because this panel is hidden and cannot run the action itself.
                 UIKit.OpenPanelAsync<UIModuleSelect>().ToAction().StartGlobal();
             });
@@ -38,7 +38,7 @@ namespace QFramework.Example
             ExamBtn.onClick.AddListener(() =>
             {
                 Hide();
-                Global.appTpe = Global.AppType.Exam;
+                Global.appType = Global.AppType.Exam;
                 UIKit.OpenPanelAsync<UIModuleSelect>().ToAction().StartGlobal();
             });
         }

@@ -32,7 +32,7 @@ namespace QFramework.Example
 			Content.RemoveAllChildren();
 			foreach (var module in Global.Instance.appData.modules)
 			{
-				if (module.AppType != Global.appTpe && module.AppType != Global.AppType.All)
+				if (module.AppType != Global.appType && module.AppType != Global.AppType.All)
 				{
 					continue;
 				}
