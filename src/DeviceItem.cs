@@ -78,7 +78,7 @@ public class DeviceItem : MonoBehaviour
                 }
                 else
                 {
-                    UnityEngine.Debug.LogError(device.Name + "身上没有高亮组件");
+                    Debug.LogError(device.Name + "身上没有高亮组件");
                 }
             }
         }

@@ -17,7 +17,7 @@ public class FontColorItem:MonoBehaviour
     {
         // fontMaterial gives this text its own material instance, so the glow does not change
         // other texts that use the font.
-        UnityEngine.Material mat = GetComponent<TextMeshProUGUI>().fontMaterial;
+        Material mat = GetComponent<TextMeshProUGUI>().fontMaterial;
         mat.SetColor("_GlowColor", Glowcolor);
         mat.SetFloat("_GlowOffset", offset);
         mat.SetFloat("_GlowInner", inner); //设置-光晕内部衰减系数 0-1

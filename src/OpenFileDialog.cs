@@ -15,6 +15,6 @@ public class OpenFileDialog
     /// <summary>
     /// Windows only. Fills ofd in place and returns false when the user cancels.
     /// </summary>
-    [DllImport("Comdlg32.dll", SetLastError = true, ThrowOnUnmappableChar = true, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
+    [DllImport("Comdlg32.dll", SetLastError = true, ThrowOnUnmappableChar = true, CharSet = CharSet.Auto)]
     public static extern bool GetOpenFileName([In, Out] OpenFileDlg ofd);
 }

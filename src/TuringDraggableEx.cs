@@ -16,7 +16,7 @@ public class TuringDraggableEx : Draggable, IObjDrag
     private bool isOn;
     bool IObjDrag.isOn { get => isOn; set => isOn = value; }
 
-    private UnityEngine.Events.UnityEvent<GameObject> OnDragEnd;
+    private UnityEvent<GameObject> OnDragEnd;
     /// <summary>
     /// Created on first access through IObjDrag. Until a listener is added that way, OnEndDrag
     /// invokes nothing.

@@ -533,7 +533,7 @@ namespace QFramework.Example
             root = Utility.FindObj(mData.body.Path);
             root.SetActive(true);
             bodyList.Clear();
-            TitleName.text = Singleton<Global>.Instance.curModule.ModuleName;
+            TitleName.text = Global.Instance.curModule.ModuleName;
             foreach (var keyValuePair in mData.body.subBody)
             {
                 // List bodies are only collected here. They are built after all ordinary items so

@@ -101,13 +101,11 @@ namespace QFramework.Example
                 switch (status)
                 {
                     case ObjToggleStatus.None:
-                        var obj = Utility.FindObj(body.Path);
-                        obj.SetActive(false);
+                        Utility.FindObj(body.Path).SetActive(false);
                         break;
                     case ObjToggleStatus.Half:
                     case ObjToggleStatus.Full:
-                        var obj1 = Utility.FindObj(body.Path);
-                        obj1.SetActive(true);
+                        Utility.FindObj(body.Path).SetActive(true);
                         break;
                 }
             }

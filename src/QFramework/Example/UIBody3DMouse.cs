@@ -27,10 +27,9 @@ namespace QFramework.Example
 
 		protected override void OnInit(IUIData uiData = null)
 		{
-			var selfPanel = this;
 			// Any module quit hides this panel; the registration lives until this panel's
 			// GameObject is destroyed.
-			TypeEventSystem.Global.Register<OnModuleQuit>(OnModuleQuitHandler).UnRegisterWhenGameObjectDestroyed(selfPanel);
+			TypeEventSystem.Global.Register<OnModuleQuit>(OnModuleQuitHandler).UnRegisterWhenGameObjectDestroyed(this);
 
 			mData = uiData as UIBody3DMouseData ?? new UIBody3DMouseData();
 			dragItem = Content.GetComponent<UIDragItem>();
@@ -89,7 +88,7 @@ namespace QFramework.Example
 			{
 				// Point.position is used as a screen position, which holds only when the canvas
 				// maps world units to pixels, as a screen-space overlay does.
-				Vector2 screenPosition = new Vector3(Point.position.x, Point.position.y);
+				Vector2 screenPosition = new Vector2(Point.position.x, Point.position.y);
 
 				RaycastHit hit;
 				if (Physics.Raycast(Camera.main.ScreenPointToRay(screenPosition), out hit))

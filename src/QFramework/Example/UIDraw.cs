@@ -244,7 +244,7 @@ namespace QFramework.Example
 		{
 			Color col = Icon.color;
 			// The slider is read as a percentage, so 50 gives alpha 0.5.
-			col.a = (float)AlphaSlider.value / 100;
+			col.a = AlphaSlider.value / 100;
 			Icon.color = col;
 			ScreenShotPainter.instance.SetPaintColor(Icon.color);
 			AlphaValue.text = AlphaSlider.value.ToString() + "%";

@@ -7,7 +7,7 @@ namespace QFramework.Example
 {
 	public class UIImageTipData : UIPanelData
 	{
-        public UnityEngine.Vector2 size;
+        public Vector2 size;
         public string imgPath;
         public Vector2 position;
         public bool isDrag = true;
