@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 7, 8, 10, 12 (UIBg), 14, 15, 17: the viewer's camera and panels, the free camera, devices.
+// The viewer's camera and panels, the background (UIBg), help, the free camera, devices.
 public class CameraTests : EngineTest
 {
     static readonly Vector3 Top = new Vector3(960, 1000), Back5 = new Vector3(0, 0, -5);

@@ -6,7 +6,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 25-30: the project's stand-alone components.
+// The project's stand-alone components.
 public class ComponentTests : EngineTest
 {
     static void Press(params KeyCode[] keys)

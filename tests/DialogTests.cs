@@ -9,7 +9,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
 
-// Jobs 13, 23, 31: screenshot to a chosen file, the report writer and download, the file dialogs.
+// Screenshot to a chosen file, the report writer and download, the file dialogs.
 public class DialogTests : EngineTest
 {
     readonly List<string> files = new List<string>();

@@ -6,7 +6,7 @@ using UnityEngine.EventSystems;
 using Xunit;
 using S = ScreenShotPainter.Status;
 
-// Jobs 11, 24 and 12's background renderer: drawing overlay, screenshot URL; issue 7's faults.
+// Drawing overlay, screenshot URL, the background renderer; the hint's icon and one undo entry per drag.
 public class DrawTests : EngineTest
 {
     static void Viewer()

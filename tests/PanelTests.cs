@@ -7,7 +7,8 @@ using UnityEngine.EventSystems;
 using Xunit;
 using In = QFramework.Example.UIInputData;
 
-// Jobs 16, 18-22 and the tip/result windows: the small panels opened through UIKit and used by hand.
+// Camera presets, hint, image tip, input form, instructions, little tip, loading, buttons and the
+// tip/result windows: the small panels opened through UIKit and used by hand.
 public class PanelTests : EngineTest
 {
     static readonly List<string> sent = new List<string>();

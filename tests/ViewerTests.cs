@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 1-6 and 9: the start, module select, the body viewer, its info panel, drag and hide modes, the menu tree.
+// The start, module select, the body viewer, its info panel, drag and hide modes, the menu tree.
 public class ViewerTests : EngineTest
 {
     static GameObject Part(string name) => Start.Find("Model/" + name);
